@@ -1,0 +1,89 @@
+using UnityEngine;
+
+/// <summary>
+/// A drag handle that tilts toward the pointer and turns the tilt into a direction and a speed.
+/// </summary>
+public class elrivex_Joystack : MonoBehaviour {
+	public enum Direct
+	{
+		Zero,
+		up,
+		down,
+		left,
+		right
+	}
+	public Direct direct;
+	public float speed;
+	bool ismove;
+
+	BoxCollider2D box;
+	AudioSource ladderAudio;
+	void Start()
+	{
+		box=GetComponent<BoxCollider2D>();
+		ladderAudio=GetComponent<AudioSource>();
+	}
+	void OnMouseDown()
+	{
+		ismove = true;
+		ladderAudio.Play();
+	}
+	/// <summary>
+	/// Releasing resets direction, speed and rotation, so readers see zero motion until the next
+	/// press.
+	/// </summary>
+	void OnMouseUp()
+	{
+		ladderAudio.Stop();
+		direct = Direct.Zero;
+		speed = 0f;
+		ismove = false;
+		transform.eulerAngles = new Vector3(0f, 0f, 0f);
+	}
+
+	void Update()
+	{
+		if (ismove) {
+			Vector2 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			transform.LookAt(pos);
+			// The two extra rotations turn the LookAt result, which points along +Z, into a tilt
+			// about Z that can be read from the euler angles.
+			transform.Rotate (new Vector3 (90f, 0, 0));
+
+			transform.Rotate (new Vector3 (0, 90f, 0));
+			Vector3 v3 = transform.rotation.eulerAngles;
+			Quaternion ro = transform.rotation;
+			//控制摇杆转动的角度
+
+			if (transform.rotation.eulerAngles.z > 50f) {
+				v3.z = 50f;
+				ro.eulerAngles = v3;
+				transform.rotation = ro;
+			}
+			if (transform.rotation.eulerAngles.z < -50f) {
+				v3.z = -50f;
+				ro.eulerAngles = v3;
+				transform.rotation = ro;
+			}
+
+
+			// Exact float comparisons: the y angle must come out exactly 0 or 180, otherwise
+			// direction and speed keep their last values. At the 50 degree cap speed is 50 * 0.05
+			// = 2.5.
+			if (v3.y == 0f)
+			{
+				direct = Direct.left;
+				speed = v3.z * 0.05f;
+			}
+			else if(v3.y == 180)
+			{
+				direct = Direct.right;
+				speed = v3.z * 0.05f;
+			}
+		}
+	}
+	public void SetBoxState(bool _st)
+	{
+		box.enabled=_st;
+	}
+}
