@@ -141,8 +141,8 @@ public class ElrivexBox331 : MonoBehaviour
 
 
     /// <summary>
-    /// Resets to closed at local (8, 0.5) and lowers the sorting order, which assumes AddOrderLayer
-    /// ran before.
+    /// Resets to closed at local (8, 0.5), ready for the belt to feed it again, and lowers the
+    /// sorting order, which assumes AddOrderLayer ran before.
     /// </summary>
     public void Init()
     {
@@ -152,7 +152,7 @@ public class ElrivexBox331 : MonoBehaviour
         transform.SetLocalPositionXY(8, 0.5f);
         curAnima.SetTrigger("ToOne");
         SumOrderLayer();
-        curSt = boxSt.Close;
+        curSt = boxSt.Show;
         GetComponent<BoxCollider2D>().enabled = true;
     }
 
@@ -213,6 +213,6 @@ public class ElrivexBox331 : MonoBehaviour
 
     public enum boxSt
     {
-        Close, Open
+        Close, Open, Show
     }
 }

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using DragonBones_luckdog;
+using DragonBones;
 using UnityEngine;
 using UnityEngine.UI;
 

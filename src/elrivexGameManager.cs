@@ -14,6 +14,16 @@ public class elrivexGameManager : MonoBehaviour
 
     public elrivexCCPermanentData PermanentData;
 
+    /// <summary>
+    /// LevelLock keys of the lesson 1 scenes, as elrivexCCPermanentData sets them.
+    /// </summary>
+    public static class CurLevelParts
+    {
+        public const ushort elrivex_Scene131 = 131;
+        public const ushort elrivex_Scene132 = 132;
+        public const ushort elrivex_Scene140 = 140;
+    }
+
     private elrivexGameManager()
     {
 

@@ -12,14 +12,6 @@ public enum AudioType{
 public delegate void SetletterPosDelegate();
 public delegate void ZhuaPinyinStoneHandle();
 public delegate void CreatAnimaEventHandler();
-public enum D_Type
-{
-	type_4fen3,
-	type_b,
-	type_c,
-	type_z,
-	type_cRun,
-}
 public delegate void UpdateM_nameEventHandler();
 /// <summary>
 /// Used by Villain.SetFx, where left means scale x 1 and right means -1.

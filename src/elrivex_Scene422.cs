@@ -115,7 +115,7 @@ public class elrivex_Scene422 : MonoBehaviour
                     b_time = true;
                     ftime = ftimeMax;
 
-                    if (CurVillain.GetCurSt() == Villain.VillainState.stand || 
+                    if (CurVillain.GetCurSt() == Villain.VillainState.stand1 || 
                         CurVillain.GetCurSt() == Villain.VillainState.stand2 ||
                         CurVillain.GetCurSt() == Villain.VillainState.stand_angry)
                     {

@@ -244,7 +244,7 @@ public class elrivex_Scene443 : MonoBehaviour
         /*最后的介绍动画*/
 
         Ufo.GetComponent<Animator>().enabled = true;
-        yield return MyExtension._ParabolicTo(Ufo.transform, new Vector2(-0.59f, 2.69f));
+        yield return MyExtension._ParabolicTo(Ufo.transform, new Vector2(-0.59f, 2.69f), 1, -10);
         puffLoopParticle.SetActive(false);
         bg3.SetActive(true);
         yield return new WaitForSeconds(1f);

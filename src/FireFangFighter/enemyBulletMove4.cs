@@ -42,7 +42,7 @@ namespace FireFangFighter
             // Only bullets count; other colliders such as fighters are ignored here.
             if (collision.GetComponent<BulletBase>() == null)
                 return;
-            if (collision.GetComponent<BulletBase>().CurTpye == BulletTpye.ally)
+            if (collision.GetComponent<BulletBase>().CurTpye == TriggerType.TriggerAll)
             {
                 Elrivex_Scene444.Instance.EnemyBulletList.Remove(gameObject);
                 Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(gameObject);

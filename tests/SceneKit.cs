@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using DragonBones;
+using UnityEngine;
+
+/// <summary>
+/// Every test starts from an empty world, with its own persistent data folder and a fixed seed.
+/// The kit lays out scene objects as the editor would: blank art, named objects, 2D colliders.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        Host.Reset();
+        Host.FrameTime = 0.02f;
+        Host.Platform = RuntimePlatform.LinuxPlayer;
+        Host.PersistentDataPath = Path.Combine(Path.GetTempPath(), "elrivex-tests", Guid.NewGuid().ToString("N"));
+    }
+
+    public void Dispose() => Host.Reset();
+
+    /// <summary>The scene's camera (tagged MainCamera) and the tap caster.</summary>
+    public static GameObject Camera()
+    {
+        var cam = Obj("Main Camera", null, new Vector3(0, 0, -10));
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        cam.AddComponent<elrivex_RayCast>();
+        return cam;
+    }
+
+    public static GameObject Obj(string name, GameObject parent = null, Vector3 position = default)
+    {
+        var go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent.transform, false);
+        go.transform.localPosition = position;
+        return go;
+    }
+
+    /// <summary>An object with a sprite and a box collider, as a tap target.</summary>
+    public static GameObject Target(string name, GameObject parent = null, Vector3 position = default, string sprite = null)
+    {
+        var go = Obj(name, parent, position);
+        go.AddComponent<SpriteRenderer>().sprite = Sprite(sprite ?? name);
+        go.AddComponent<BoxCollider2D>();
+        return go;
+    }
+
+    public static T Add<T>(string name, GameObject parent = null, Vector3 position = default) where T : Component =>
+        Obj(name, parent, position).AddComponent<T>();
+
+    public static Sprite Sprite(string name) => UnityEngine.Sprite.Create(new Texture2D { name = name }, new Rect(0, 0, 1, 1), Vector2.zero);
+
+    public static AudioClip Clip(string name, float seconds = 0.5f) => AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+
+    public static UnityArmatureComponent Armature(string name, GameObject parent = null) => Add<UnityArmatureComponent>(name, parent);
+
+    /// <summary>Fills every public AudioClip / AudioClip[] field left empty with blank clips.</summary>
+    public static void Clips(object script, float seconds = 0.5f, int arrayLength = 0)
+    {
+        foreach (var f in script.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
+        {
+            if (f.FieldType == typeof(AudioClip) && f.GetValue(script) == null) f.SetValue(script, Clip(f.Name, seconds));
+            if (f.FieldType == typeof(AudioClip[]) && f.GetValue(script) == null && arrayLength > 0)
+            {
+                var arr = new AudioClip[arrayLength];
+                for (int i = 0; i < arrayLength; i++) arr[i] = Clip(f.Name + i, seconds);
+                f.SetValue(script, arr);
+            }
+        }
+    }
+
+    public static void NoErrors() => Xunit.Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+}
