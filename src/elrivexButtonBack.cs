@@ -57,9 +57,9 @@ public class elrivexButtonBack : MonoBehaviour
         
         if(CurSceneName != "elrivex_Scene444")
         {
-            // Scene names take the form elrivex_SceneNxx; index 9 is the lesson digit N, e.g.
+            // Scene names take the form elrivex_SceneNxx; index 13 is the lesson digit N, e.g.
             // "elrivex_Scene153" gives '1'. The bonus scene is excluded.
-            elrivexGameManager.getInstance().PermanentData.LsceneName[CurSceneName[9]] = CurSceneName;
+            elrivexGameManager.getInstance().PermanentData.LsceneName[CurSceneName[13]] = CurSceneName;
             elrivexGameManager.getInstance().SavePermanentData();
         }
         // The load waits for the click sound to finish; with no clip it happens at once.

@@ -37,7 +37,7 @@ namespace UnityEngine
         public void Play()
         {
             startedAt = Time.time;
-            if (clip != null) World.sounds.Add(clip.name);
+            if (clip != null) { World.sounds.Add(clip.name); World.log.Add("Sound: " + clip.name); }
         }
 
         public void Stop() { startedAt = -1; }

@@ -38,6 +38,13 @@ namespace UnityEngine
         /// <summary>Activates a scene by name now, as the player does for the first one.</summary>
         public static void LoadScene(string name) => SceneManager.Activate(name);
 
+        /// <summary>Makes a laid-out object a prefab: out of the scene, but Instantiate copies it.</summary>
+        public static GameObject Prefab(GameObject go)
+        {
+            foreach (var g in World.Subtree(go)) g.asset = true;
+            return go;
+        }
+
         public static void Frame() => World.Frame();
 
         public static void Run(float seconds)

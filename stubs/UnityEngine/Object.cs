@@ -40,6 +40,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         internal bool keptOnLoad;
+        internal bool asset;
         public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -52,7 +53,7 @@ namespace UnityEngine
 
         public Transform transform => (Transform)components[0];
         public bool activeSelf => active;
-        public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => !asset && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
         {
