@@ -93,7 +93,7 @@ public class elrivex_Scene131 : MonoBehaviour {
                         f_time = 0.5f;
                         b_chioce = false;
                     } else if (Cur_obj.name.Contains("key") && !b_chioce &&
-                        Cur_obj.GetComponent<elrivex_SceneKey>().cur_st == elrivex_SceneKey.KeyState.up) {
+                        Cur_obj.GetComponent<elrivex_SceneKey>().cur_st == elrivex_SceneKey.KeyState.down) {
                         b_chioce = true;
                         // A wrong answer leaves cur_index unchanged, so the same sound is asked
                         // again.
