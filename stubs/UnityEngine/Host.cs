@@ -17,6 +17,8 @@ namespace UnityEngine
         public static IReadOnlyList<string> Errors => World.errors;
         public static IReadOnlyList<string> Sounds => World.sounds;
         public static IReadOnlyList<string> JavaCalls => AndroidJavaObject.calls;
+        /// <summary>Packages the Android bridge reports as installed (none after Reset).</summary>
+        public static ICollection<string> InstalledPackages => AndroidJavaObject.installed;
         public static bool Quit => World.quit;
 
         public static string PersistentDataPath { get => Application.persistentDataPath; set => Application.persistentDataPath = value; }
@@ -29,6 +31,7 @@ namespace UnityEngine
         {
             World.Reset();
             AndroidJavaObject.calls.Clear();
+            AndroidJavaObject.installed.Clear();
             Random.source = new System.Random(seed);
         }
 
