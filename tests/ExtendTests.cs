@@ -84,7 +84,7 @@ public class ExtendTests : GameTest
             var list = LayAppList();
             Host.Run(0.1f);
             Assert.Contains("---------GetAppsConfig2 Error---------", Host.Log);
-            Assert.Single(Host.Errors); // the empty text does not parse, as the code says
+            Assert.Single(Host.Errors); // no text to parse, as the code says
             Assert.Equal(0, list.scrollRect.content.childCount);
             Assert.Equal(0, list.toggleParent.childCount);
             list.NextPage();
