@@ -311,8 +311,8 @@ public class elrivex_Scene361 : MonoBehaviour {
 
         }
         Bacterias.Clear();
-        // The index stops at the last group; UpdateGunVoice sees it there and ends the rounds.
-        if (BacteriaPyPrefabListIndex < BacteriaPyPrefabList.Count - 1)
+        // The index moves past the last group once it is answered; UpdateGunVoice then ends the rounds.
+        if (BacteriaPyPrefabListIndex < BacteriaPyPrefabList.Count)
         {
             BacteriaPyPrefabListIndex++;
         }
@@ -361,13 +361,13 @@ public class elrivex_Scene361 : MonoBehaviour {
             }
 
 
-            if (BacteriaPyPrefabListIndex < BacteriaPyPrefabList.Count - 1)
+            if (BacteriaPyPrefabListIndex < BacteriaPyPrefabList.Count)
             {
 
                 // New germs appear only after the index has moved on, so the next group spawns.
                 yield return CreatBacteria();
             }
-            else if (BacteriaPyPrefabListIndex == BacteriaPyPrefabList.Count - 1)
+            else if (BacteriaPyPrefabListIndex == BacteriaPyPrefabList.Count)
             {
                 b_win = true;
             }

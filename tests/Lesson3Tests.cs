@@ -328,9 +328,7 @@ public class Lesson3Tests : GameTest
             Clips(s);
         });
 
-        // Five groups are asked: the fifth right answer moves the index onto the last group, which
-        // ends the rounds, so the sixth group never comes out.
-        for (int round = 0; round < 5; round++)
+        for (int round = 0; round < 6; round++)
         {
             string heard = Heard(n => n.StartsWith("Bacteria_"));
             var germs = s.game.transform.Cast<Transform>().Select(t => t.gameObject);

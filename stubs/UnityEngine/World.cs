@@ -198,7 +198,11 @@ namespace UnityEngine
             if (src.transform is RectTransform) g.AddComponent<RectTransform>();
             map[src.transform] = g.transform;
             foreach (var c in src.components.Skip(1))
-                if (!c.destroyed) map[c] = g.AddComponent(c.GetType());
+            {
+                if (c.destroyed) continue;
+                map[c] = g.AddComponent(c.GetType());
+                if (c is Behaviour b) ((Behaviour)map[c]).enabled = b.enabled;
+            }
             foreach (Transform child in src.transform.children)
             {
                 GameObject cg = CopyTree(child.gameObject, map);
