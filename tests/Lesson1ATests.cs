@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Lesson 1, first half: scenes 111, 112, 113, 120 and 131, each from its start to the next scene.</summary>
-public class Lesson1ATests : GameTest
+public class Lesson1ATests : LessonTest
 {
     [Fact]
     public void Scene111DogAndRobotTalkThenScene112Loads()
@@ -219,10 +219,10 @@ public class Lesson1ATests : GameTest
             s.CurLetterView1 = Add<SpriteRenderer>("letter", s.view1);
             Add<SpriteRenderer>("letterLine", s.CurLetterView1.gameObject);
             s.AlienMouth = Add<SpriteRenderer>("alienMouth", s.view1);
-            s.letterSprite = Sprites("letter");
-            s.letterLineSprite = Sprites("line");
-            s.alienMouthSpite = Sprites("mouth");
-            s.fullletterSprite = Sprites("full");
+            s.letterSprite = Sprites("letter", 3);
+            s.letterLineSprite = Sprites("line", 3);
+            s.alienMouthSpite = Sprites("mouth", 3);
+            s.fullletterSprite = Sprites("full", 3);
             s.orderNum = Enumerable.Range(0, 3).Select(i => Obj("order" + i, s.view1)).ToArray();
             foreach (var o in s.orderNum) o.SetActive(false);
             s.MyPen = Obj("pen");
@@ -315,25 +315,6 @@ public class Lesson1ATests : GameTest
 
     // ---- kit for these scenes ----
 
-    static Robot MakeRobot(Vector3 position = default)
-    {
-        var go = Obj("Robot", null, position);
-        go.AddComponent<AudioSource>();
-        Armature("robotArmature", go);
-        return go.AddComponent<Robot>();
-    }
-
-    static Dog MakeDog(Vector3 position = default)
-    {
-        var dog = Add<Dog>("Dog", null, position);
-        dog.DogArmature_4fen3 = Armature("dog_4fen3", dog.gameObject);
-        dog.DogArmature_b = Armature("dog_b", dog.gameObject);
-        dog.DogArmature_c = Armature("dog_c", dog.gameObject);
-        dog.DogArmature_z = Armature("dog_z", dog.gameObject);
-        dog.DogArmature_cRun = Armature("dog_cRun", dog.gameObject);
-        return dog;
-    }
-
     static Animator Anim(string name)
     {
         var a = Add<Animator>(name);
@@ -341,33 +322,12 @@ public class Lesson1ATests : GameTest
         return a;
     }
 
-    static elrivexButtonBack Back()
-    {
-        var go = Obj("ButtonBack");
-        go.AddComponent<Button>();
-        return go.AddComponent<elrivexButtonBack>();
-    }
-
-    /// <summary>The skip button is hidden, its animator off, until a scene offers it.</summary>
-    static ElrivexButtonSkip Skip()
-    {
-        var go = Obj("ButtonSkip");
-        go.AddComponent<Button>();
-        go.AddComponent<Image>().enabled = false;
-        go.AddComponent<Animator>().enabled = false;
-        return go.AddComponent<ElrivexButtonSkip>();
-    }
-
     static AudioClip[] ClipArray(string name, int n) => Enumerable.Range(0, n).Select(i => Clip(name + i)).ToArray();
-
-    static Sprite[] Sprites(string name) => Enumerable.Range(0, 3).Select(i => Sprite(name + i)).ToArray();
 
     static Transform[] Path(string name, int n) =>
         Enumerable.Range(0, n).Select(i => Obj("path_" + name + i, null, new Vector3(0.05f * i - 1, 1)).transform).ToArray();
 
     static bool Loaded(string scene) => Host.Log.Contains("Scene loaded: " + scene);
-
-    static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
 
     /// <summary>Presses on the object, moves the pointer through the world points, ten frames a leg, releases.</summary>
     static void DragThrough(GameObject target, params Vector3[] points)

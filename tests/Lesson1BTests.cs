@@ -9,7 +9,7 @@ using Xunit;
 /// 153 syllable shooting → 152 closing → elrivex_Select. Voices the player must answer are blank
 /// clips named "say X", so a test hears X as the player would.
 /// </summary>
-public class Lesson1BTests : GameTest
+public class Lesson1BTests : LessonTest
 {
     // Static in the game, so it outlives a test: each test starts where a fresh run would.
     public Lesson1BTests() { elrivex_Scene152.b_missile = false; }
@@ -25,7 +25,7 @@ public class Lesson1BTests : GameTest
             Camera();
             s = Add<elrivex_Scene132>("Manager");
             Clips(s);
-            (s.robot, s.dog) = (MakeRobot(-4.93f, -2.2f), MakeDog(-2.26f, -2.27f));
+            (s.robot, s.dog) = (MakeRobot(new Vector3(-4.93f, -2.2f, 0)), MakeDog(new Vector3(-2.26f, -2.27f, 0)));
             (s.buttonBack, s.buttonSkip) = (Back(), Skip());
             s.hintpoint = Target("hintPoint");
             s.hintpoint.GetComponent<BoxCollider2D>().enabled = false; // enabled by the script once all letters are done
@@ -125,7 +125,7 @@ public class Lesson1BTests : GameTest
             s.robotClips = "b f m f p".Split(' ').Select(n => Clip("say " + n)).ToArray();
             s.dogClips = "bo po mo fo fa".Split(' ').Select(n => Clip("say " + n)).ToArray();
             Clips(s);
-            (s.robot, s.dog) = (MakeRobot(-3.97f, -2.91f), MakeDog(-2.73f, -3.63f));
+            (s.robot, s.dog) = (MakeRobot(new Vector3(-3.97f, -2.91f, 0)), MakeDog(new Vector3(-2.73f, -3.63f, 0)));
             (s.buttonBack, s.buttonSkip) = (Back(), Skip());
             // Bubbles carry their letter as their first child, which the script reads as the name.
             s.bubbles = new GameObject[4];
@@ -267,44 +267,6 @@ public class Lesson1BTests : GameTest
 
     // ---- layout and driving helpers ----
 
-    static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
-
-    static Robot MakeRobot(float x, float y)
-    {
-        var go = Obj("Robot", null, new Vector3(x, y, 0));
-        go.AddComponent<AudioSource>();
-        Armature("RobotArmature", go);
-        return go.AddComponent<Robot>();
-    }
-
-    static Dog MakeDog(float x, float y)
-    {
-        var go = Obj("Dog", null, new Vector3(x, y, 0));
-        var dog = go.AddComponent<Dog>();
-        dog.DogArmature_4fen3 = Armature("Dog_4fen3", go);
-        dog.DogArmature_b = Armature("Dog_b", go);
-        dog.DogArmature_c = Armature("Dog_c", go);
-        dog.DogArmature_z = Armature("Dog_z", go);
-        dog.DogArmature_cRun = Armature("Dog_cRun", go);
-        return dog;
-    }
-
-    static elrivexButtonBack Back()
-    {
-        var go = Obj("ButtonBack");
-        go.AddComponent<Button>();
-        return go.AddComponent<elrivexButtonBack>();
-    }
-
-    static ElrivexButtonSkip Skip()
-    {
-        var go = Obj("ButtonSkip");
-        go.AddComponent<Button>();
-        go.AddComponent<Image>().enabled = false;
-        go.AddComponent<Animator>().enabled = false;
-        return go.AddComponent<ElrivexButtonSkip>();
-    }
-
     static elrivex_Scene152 Lay152()
     {
         elrivex_Scene152 s = null;
@@ -313,7 +275,7 @@ public class Lesson1BTests : GameTest
             Camera();
             s = Add<elrivex_Scene152>("Manager");
             Clips(s);
-            (s.robot, s.dog) = (MakeRobot(-3, -3), MakeDog(3, -3));
+            (s.robot, s.dog) = (MakeRobot(new Vector3(-3, -3, 0)), MakeDog(new Vector3(3, -3, 0)));
             (s.buttonBack, s.buttonSkip) = (Back(), Skip());
             s.missile = Target("missile", null, new Vector3(0.5f, 0.5f, 0));
             s.hintpoint = Obj("hintPoint", s.missile);

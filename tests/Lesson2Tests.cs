@@ -10,7 +10,7 @@ using Xunit;
 /// Lesson 2, scene by scene (211 212 221 222 231 241 242 243): each scene laid out as its script
 /// expects, played through to the next scene.
 /// </summary>
-public class Lesson2Tests : GameTest
+public class Lesson2Tests : LessonTest
 {
     // ---- Scene 211: intro, tap the robot ----
 
@@ -492,69 +492,12 @@ public class Lesson2Tests : GameTest
 
     // ---- Pieces the scenes share ----
 
-    static GameObject Hidden(string name, GameObject parent = null)
-    {
-        var go = Obj(name, parent);
-        go.SetActive(false);
-        return go;
-    }
-
-    /// <summary>The robot: a sound, its armature as first child, an Animator for its clips.</summary>
-    static Robot MakeRobot(Vector3 position, bool tappable = false)
-    {
-        var go = Obj("Robot", null, position);
-        Armature("RobotArmature", go);
-        go.AddComponent<AudioSource>();
-        go.AddComponent<Animator>().enabled = false;
-        if (tappable) go.AddComponent<BoxCollider2D>();
-        return go.AddComponent<Robot>();
-    }
-
-    static Dog MakeDog(Vector3 position)
-    {
-        var go = Obj("Dog", null, position);
-        go.AddComponent<Animator>().enabled = false;
-        var dog = go.AddComponent<Dog>();
-        dog.DogArmature_4fen3 = Armature("dog_4fen3", go);
-        dog.DogArmature_b = Armature("dog_b", go);
-        dog.DogArmature_c = Armature("dog_c", go);
-        dog.DogArmature_z = Armature("dog_z", go);
-        dog.DogArmature_cRun = Armature("dog_cRun", go);
-        return dog;
-    }
-
     static void Jump(GameObject go, Vector2 to)
     {
         var jump = go.AddComponent<elrivex_IParabolicTo>();
         jump.m_TargetPosition = to;
         jump.m_PlayOnStart = true;
         jump.enabled = false;
-    }
-
-    static ElrivexButtonSkip Skip()
-    {
-        var go = Obj("ButtonSkip");
-        go.AddComponent<Button>();
-        go.AddComponent<Image>().enabled = false;
-        go.AddComponent<Animator>().enabled = false;
-        return go.AddComponent<ElrivexButtonSkip>();
-    }
-
-    static elrivexButtonBack Back()
-    {
-        var go = Obj("ButtonBack");
-        go.AddComponent<Button>();
-        return go.AddComponent<elrivexButtonBack>();
-    }
-
-    static elrivexMicroPhone Mic()
-    {
-        var go = Hidden("Microphone");
-        go.AddComponent<RectTransform>();
-        go.AddComponent<AudioSource>();
-        var mic = go.AddComponent<elrivexMicroPhone>();
-        mic.microPhoneAnimation = go.AddComponent<Animator>();
-        return mic;
     }
 
     static elrivex_Pen Pen(GameObject parent)
@@ -612,8 +555,6 @@ public class Lesson2Tests : GameTest
     // ---- Driving ----
 
     static bool Reaches(string scene, float seconds) => Host.RunUntil(() => SceneManager.GetActiveScene().name == scene, seconds);
-
-    static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
 
     /// <summary>Runs until the named sound plays (from now on).</summary>
     static bool Hear(string name, float seconds) => HearOneOf(new[] { name }, seconds) != null;

@@ -9,7 +9,7 @@ using Xunit;
 /// Lesson 3, scene by scene: each test lays its scene out as the editor would (the scene's class on
 /// "Manager"), plays it with taps, drags and game time, and checks where the player ends up.
 /// </summary>
-public class Lesson3Tests : GameTest
+public class Lesson3Tests : LessonTest
 {
     static readonly string[] Vowels = { "ai", "ei", "ui" };
 
@@ -435,16 +435,7 @@ public class Lesson3Tests : GameTest
 
     static T Manager<T>() where T : MonoBehaviour => Add<T>("Manager");
 
-    static GameObject Hidden(string name)
-    {
-        var go = Obj(name);
-        go.SetActive(false);
-        return go;
-    }
-
     static SpriteRenderer R(string name, GameObject parent) => Add<SpriteRenderer>(name, parent);
-
-    static Sprite[] Sprites(string name, int n) => Enumerable.Range(0, n).Select(i => Sprite(name + i)).ToArray();
 
     static AudioClip[] Tones(string name) => Enumerable.Range(1, 4).Select(t => Clip(name + t)).ToArray();
 
@@ -491,15 +482,6 @@ public class Lesson3Tests : GameTest
             Armature("armature", robot);
             robotField.SetValue(scene, robot.AddComponent<Robot>());
         }
-    }
-
-    static elrivexMicroPhone Mic()
-    {
-        var m = Add<elrivexMicroPhone>("microphone");
-        m.gameObject.AddComponent<AudioSource>();
-        m.microPhoneAnimation = m.gameObject.AddComponent<Animator>();
-        m.gameObject.SetActive(false);
-        return m;
     }
 
     static elrivexDrowLetter311 Letter311(string name, elrivex_Scene311 s)

@@ -10,7 +10,7 @@ using Xunit;
 /// Lesson 4, scene by scene: 411 → 412 → 421 → 422 → 423 → 431 → 441 → 442 → 443 → elrivex_Select.
 /// Voices are blank 0.2 s clips; characters start where their scripts walk them, so walks are short.
 /// </summary>
-public class Lesson4Tests : GameTest
+public class Lesson4Tests : LessonTest
 {
     [Fact]
     public void Scene411_TapRobotAfterTheDialogueGoesTo412()
@@ -46,7 +46,7 @@ public class Lesson4Tests : GameTest
             s.NextAndReplayButton = Hidden("NextAndReplay");
             s.nextButton = Btn("next", s.NextAndReplayButton);
             s.replayButton = Btn("replay", s.NextAndReplayButton);
-            s.microphone = Microphone();
+            s.microphone = Mic();
             s.Letters = Enumerable.Range(0, 3).Select(Letter412).ToArray();
             s.LetterTones = Enumerable.Range(0, 3).Select(Tone412).ToArray();
             s.PyBg = Add<SpriteRenderer>("PyBg");
@@ -193,7 +193,7 @@ public class Lesson4Tests : GameTest
             s.robot = MakeRobot(new Vector3(1.82f, -0.45f), tappable: true);
             s.dog = MakeDog(new Vector3(1.82f, -0.45f));
             s.alien = MakeAlien(new Vector3(-3, 0));
-            s.microphone = Microphone();
+            s.microphone = Mic();
             s.view1 = Disabled("view1").gameObject;
             events = s.view1.AddComponent<AnimaEvents>();
             s.hintpoint = Hidden("hintpoint");
@@ -354,13 +354,6 @@ public class Lesson4Tests : GameTest
 
     static T Manager<T>() where T : Component => Add<T>("Manager");
 
-    static GameObject Hidden(string name, GameObject parent = null)
-    {
-        var go = Obj(name, parent);
-        go.SetActive(false);
-        return go;
-    }
-
     /// <summary>Prefabs sit under an inactive holder: they run nothing and are not hit, and their copies are live.</summary>
     static GameObject Shelf() => Hidden("prefabs");
 
@@ -381,42 +374,6 @@ public class Lesson4Tests : GameTest
         return go;
     }
 
-    static elrivexButtonBack Back()
-    {
-        var go = Obj("ButtonBack");
-        go.AddComponent<Button>();
-        return go.AddComponent<elrivexButtonBack>();
-    }
-
-    static ElrivexButtonSkip Skip()
-    {
-        var go = Obj("ButtonSkip");
-        go.AddComponent<Button>();
-        go.AddComponent<Image>().enabled = false;
-        go.AddComponent<Animator>().enabled = false;
-        return go.AddComponent<ElrivexButtonSkip>();
-    }
-
-    static Dog MakeDog(Vector3 position)
-    {
-        var go = Obj("Dog", null, position);
-        var dog = go.AddComponent<Dog>();
-        dog.DogArmature_4fen3 = Armature("dog_4fen3", go);
-        dog.DogArmature_b = Armature("dog_b", go);
-        dog.DogArmature_c = Armature("dog_c", go);
-        dog.DogArmature_z = Armature("dog_z", go);
-        dog.DogArmature_cRun = Armature("dog_cRun", go);
-        return dog;
-    }
-
-    static Robot MakeRobot(Vector3 position, bool tappable = false)
-    {
-        var go = tappable ? Target("Robot", null, position) : Obj("Robot", null, position);
-        Armature("robot_armature", go);
-        go.AddComponent<AudioSource>();
-        return go.AddComponent<Robot>();
-    }
-
     static Alien MakeAlien(Vector3 position)
     {
         var go = Obj("Alien", null, position);
@@ -424,14 +381,6 @@ public class Lesson4Tests : GameTest
         return go.AddComponent<Alien>();
     }
 
-    static elrivexMicroPhone Microphone()
-    {
-        var go = Hidden("microphone");
-        go.AddComponent<AudioSource>();
-        return go.AddComponent<elrivexMicroPhone>();
-    }
-
-    static Sprite[] Sprites(string name, int n) => Enumerable.Range(0, n).Select(i => Sprite(name + i)).ToArray();
     static AudioClip[] ClipSet(string name, int n, float seconds = 0.2f) => Enumerable.Range(0, n).Select(i => Clip(name + i, seconds)).ToArray();
 
     static ElrivexLetter412 Letter412(int i)
@@ -615,8 +564,6 @@ public class Lesson4Tests : GameTest
     static System.Collections.Generic.IEnumerable<GameObject> Enemies(elrivex_Scene443 s) =>
         s.enemyDestposs.Where(p => p.childCount == 1).Select(p => p.GetChild(0).gameObject)
                        .Where(e => e.GetComponent<BoxCollider2D>().enabled).ToList();
-
-    static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Host.PersistentDataPath + "/ln_elrivex/data");
 
     static void Reaches(string scene, float maxSeconds)
     {

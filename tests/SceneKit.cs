@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using DragonBones;
 using UnityEngine;
 
@@ -71,4 +72,68 @@ public abstract class GameTest : IDisposable
     }
 
     public static void NoErrors() => Xunit.Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+}
+
+/// <summary>The characters and buttons most lesson scenes share.</summary>
+public abstract class LessonTest : GameTest
+{
+    public static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
+
+    public static GameObject Hidden(string name, GameObject parent = null)
+    {
+        var go = Obj(name, parent);
+        go.SetActive(false);
+        return go;
+    }
+
+    public static Sprite[] Sprites(string name, int n) => System.Linq.Enumerable.Range(0, n).Select(i => Sprite(name + i)).ToArray();
+
+    public static Dog MakeDog(Vector3 position = default)
+    {
+        var go = Obj("Dog", null, position);
+        go.AddComponent<Animator>().enabled = false;
+        var dog = go.AddComponent<Dog>();
+        dog.DogArmature_4fen3 = Armature("dog_4fen3", go);
+        dog.DogArmature_b = Armature("dog_b", go);
+        dog.DogArmature_c = Armature("dog_c", go);
+        dog.DogArmature_z = Armature("dog_z", go);
+        dog.DogArmature_cRun = Armature("dog_cRun", go);
+        return dog;
+    }
+
+    public static Robot MakeRobot(Vector3 position = default, bool tappable = false)
+    {
+        var go = tappable ? Target("Robot", null, position) : Obj("Robot", null, position);
+        Armature("robotArmature", go);
+        go.AddComponent<AudioSource>();
+        go.AddComponent<Animator>().enabled = false;
+        return go.AddComponent<Robot>();
+    }
+
+    public static elrivexMicroPhone Mic()
+    {
+        var go = Hidden("microphone");
+        go.AddComponent<RectTransform>();
+        go.AddComponent<AudioSource>();
+        var mic = go.AddComponent<elrivexMicroPhone>();
+        mic.microPhoneAnimation = go.AddComponent<Animator>();
+        return mic;
+    }
+
+    public static elrivexButtonBack Back()
+    {
+        var go = Obj("ButtonBack");
+        go.AddComponent<UnityEngine.UI.Button>();
+        return go.AddComponent<elrivexButtonBack>();
+    }
+
+    /// <summary>The skip button is hidden, its animator off, until a scene offers it.</summary>
+    public static ElrivexButtonSkip Skip()
+    {
+        var go = Obj("ButtonSkip");
+        go.AddComponent<UnityEngine.UI.Button>();
+        go.AddComponent<UnityEngine.UI.Image>().enabled = false;
+        go.AddComponent<Animator>().enabled = false;
+        return go.AddComponent<ElrivexButtonSkip>();
+    }
 }
