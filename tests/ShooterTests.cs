@@ -380,4 +380,26 @@ public class ShooterTests : GameTest
         Assert.Equal(50, SavedBest());
         NoErrors();
     }
+
+    [Fact]
+    public void TimerCountsDownThreeSpritesOneASecondThenHides()
+    {
+        Timer timer = null;
+        Host.Lay(() =>
+        {
+            timer = Add<Timer>("Timer");
+            timer.timerRenderer = timer.gameObject.AddComponent<SpriteRenderer>();
+            timer.timerSprites = new[] { Sprite("3"), Sprite("2"), Sprite("1") };
+        });
+        timer.StartCoroutine(timer.ShowTimer());
+        var shown = new System.Collections.Generic.List<string>();
+        while (timer.gameObject.activeSelf && Time.time < 5)
+        {
+            if (shown.LastOrDefault() != timer.timerRenderer.sprite.name) shown.Add(timer.timerRenderer.sprite.name);
+            Host.Frame();
+        }
+        Assert.Equal(new[] { "3", "2", "1" }, shown);
+        Assert.InRange(Time.time, 2.9f, 3.1f);
+        Assert.Equal(2, timer.Num);
+    }
 }
