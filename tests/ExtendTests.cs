@@ -44,7 +44,7 @@ public class ExtendTests : GameTest
         var list = LayAppList();
         Host.Run(0.1f);
 
-        var items = list.scrollRect.content.Cast<Transform>().Select(t => t.GetComponent<Extend_ScrollViewAppsItem>()).ToList();
+        var items = Children(list.scrollRect.content).Select(t => t.GetComponent<Extend_ScrollViewAppsItem>()).ToList();
         Assert.Equal(new[] { "com.example.puzzle", "com.example.colors", "com.example.numbers", "com.example.stories" },
                      items.Select(i => i.app.packageName));
         Assert.All(items, i => Assert.Equal(i.app.icon.Split('/').Last().Replace(".png", ""), i.imageIcon.sprite.name));
@@ -52,7 +52,7 @@ public class ExtendTests : GameTest
         Assert.Equal(new[] { true, false, true, true }, items.Select(i => i.imageDownload.enabled));
 
         // 4 apps, 3 a page: 2 pages; the first is on, next page slides to the end and the last.
-        var toggles = list.toggleParent.Cast<Transform>().Select(t => t.GetComponent<Toggle>()).ToList();
+        var toggles = Children(list.toggleParent).Select(t => t.GetComponent<Toggle>()).ToList();
         Assert.Equal(2, toggles.Count);
         Assert.True(toggles[0].isOn);
         list.NextPage();

@@ -331,7 +331,7 @@ public class Lesson3Tests : LessonTest
         for (int round = 0; round < 6; round++)
         {
             string heard = Heard(n => n.StartsWith("Bacteria_"));
-            var germs = s.game.transform.Cast<Transform>().Select(t => t.gameObject);
+            var germs = Children(s.game.transform).Select(t => t.gameObject);
             Assert.True(Host.RunUntil(() => germs.Count(g => s.BacterdestPoss.Any(d => d.position == g.transform.position)) == 4, 20));
             Host.Tap(germs.Single(g => g.name == heard));
         }

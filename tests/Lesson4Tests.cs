@@ -338,7 +338,7 @@ public class Lesson4Tests : LessonTest
         string said = elrivex_Scene443.RightName;
         Host.Drag(fighter, new Vector3(wrong.transform.position.x, fighter.transform.position.y), 0.2f);
         Assert.True(Host.RunUntil(() => Host.Sounds.Contains("elude"), 1));
-        Assert.True(Host.RunUntil(() => wrong.transform.rotation != Quaternion.identity, 1));
+        Assert.True(Host.RunUntil(() => wrong.transform.eulerAngles != Vector3.zero, 1));
         Assert.Contains("enemyFire", Host.Sounds);
         Assert.True(Host.RunUntil(() => Host.Sounds.Contains("fighterHit"), 1));
         Host.Run(1);

@@ -71,6 +71,12 @@ public abstract class GameTest : IDisposable
         }
     }
 
+    /// <summary>The children at the time of reading (read again at each enumeration).</summary>
+    public static System.Collections.Generic.IEnumerable<Transform> Children(Transform t)
+    {
+        for (int i = 0; i < t.childCount; i++) yield return t.GetChild(i);
+    }
+
     public static void NoErrors() => Xunit.Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 }
 

@@ -9,9 +9,9 @@ namespace UnityEngine
     {
         /// <summary>A blank clip from Resources is one second long.</summary>
         internal const int BlankSamples = 44100;
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
+        internal int samples { get; private set; }
+        internal int channels { get; private set; }
+        internal int frequency { get; private set; }
         public float length => frequency == 0 ? 0 : (float)samples / frequency;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
