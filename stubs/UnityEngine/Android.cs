@@ -13,18 +13,18 @@ namespace UnityEngine
 
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
-        T Answer<T>(string kind, string methodName, object[] args)
+        T Answer<T>(string methodName, object[] args)
         {
             calls.Add(className + "." + methodName + "(" + string.Join(", ", args) + ")");
             if (methodName == "getPackageInfo" && !installed.Contains(args[0] as string)) throw new System.Exception("NameNotFoundException: " + args[0]);
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(methodName) : default;
         }
 
-        public void Call(string methodName, params object[] args) => Answer<object>("call", methodName, args);
-        public T Call<T>(string methodName, params object[] args) => Answer<T>("call", methodName, args);
-        public void CallStatic(string methodName, params object[] args) => Answer<object>("static", methodName, args);
-        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>("static", methodName, args);
-        public T GetStatic<T>(string fieldName) => Answer<T>("field", fieldName, new object[0]);
+        public void Call(string methodName, params object[] args) => Answer<object>(methodName, args);
+        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
+        public void CallStatic(string methodName, params object[] args) => Answer<object>(methodName, args);
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
+        public T GetStatic<T>(string fieldName) => Answer<T>(fieldName, new object[0]);
     }
 
     public class AndroidJavaClass : AndroidJavaObject
