@@ -433,7 +433,6 @@ public class Lesson3Tests : LessonTest
 
     // ---- Layout kit for lesson 3 ----
 
-    static T Manager<T>() where T : MonoBehaviour => Add<T>("Manager");
 
     static SpriteRenderer R(string name, GameObject parent) => Add<SpriteRenderer>(name, parent);
 

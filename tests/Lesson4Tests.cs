@@ -352,7 +352,6 @@ public class Lesson4Tests : LessonTest
 
     // ---- scene layout ----
 
-    static T Manager<T>() where T : Component => Add<T>("Manager");
 
     /// <summary>Prefabs sit under an inactive holder: they run nothing and are not hit, and their copies are live.</summary>
     static GameObject Shelf() => Hidden("prefabs");

@@ -83,6 +83,9 @@ public abstract class GameTest : IDisposable
 /// <summary>The characters and buttons most lesson scenes share.</summary>
 public abstract class LessonTest : GameTest
 {
+    /// <summary>The scene's root class, on the object its scripts look up as "Manager".</summary>
+    public static T Manager<T>() where T : Component => Add<T>("Manager");
+
     public static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
 
     public static GameObject Hidden(string name, GameObject parent = null)

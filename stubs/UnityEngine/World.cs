@@ -170,25 +170,17 @@ namespace UnityEngine
 
         internal static T Clone<T>(T original, Transform parent) where T : Object
         {
-            if (original is GameObject || original is Component)
+            GameObject src = original as GameObject ?? ((Component)(object)original).gameObject;
+            var map = new Dictionary<Object, Object>();
+            LayOut(() =>
             {
-                GameObject src = original as GameObject ?? ((Component)(object)original).gameObject;
-                var map = new Dictionary<Object, Object>();
-                GameObject copy = null;
-                LayOut(() =>
-                {
-                    copy = CopyTree(src, map);
-                    foreach (var pair in map.ToList())
-                        if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
-                    if (parent != null) copy.transform.SetParent(parent, false);
-                    copy.name = src.name + "(Clone)";
-                });
-                return (T)map[original];
-            }
-            var plain = (T)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, plain, new Dictionary<Object, Object>());
-            plain.name = original.name + "(Clone)";
-            return plain;
+                GameObject copy = CopyTree(src, map);
+                foreach (var pair in map.ToList())
+                    if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
+                if (parent != null) copy.transform.SetParent(parent, false);
+                copy.name = src.name + "(Clone)";
+            });
+            return (T)map[original];
         }
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
