@@ -63,7 +63,6 @@ namespace UnityEngine
             if (was != activeInHierarchy) World.ActiveChanged(this, !was);
         }
 
-        public bool CompareTag(string t) => tag == t;
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
         internal Component GetComponent(Type type) => components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -116,7 +115,7 @@ namespace UnityEngine
         }
     }
 
-    public enum Space { World, Self }
+    public enum Space { Self }
 
     public class Transform : Component
     {
@@ -185,14 +184,9 @@ namespace UnityEngine
         }
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRot = localRot * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
-        }
+        public void Rotate(Vector3 eulers, Space relativeTo) => localRot = localRot * Quaternion.Euler(eulers);
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.Self ? rotation * translation : translation;
+        public void Translate(Vector3 translation) => position += rotation * translation;
         public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
     }
 

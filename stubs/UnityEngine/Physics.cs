@@ -52,12 +52,6 @@ namespace UnityEngine
         internal override Vector2 LocalSize => size;
     }
 
-    public sealed class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        internal override Vector2 LocalSize => new Vector2(radius * 2, radius * 2);
-    }
-
     public sealed class PolygonCollider2D : Collider2D
     {
         public Vector2[] points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };

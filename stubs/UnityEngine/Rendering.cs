@@ -26,8 +26,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Shader shader;
-        public Material(Shader shader) { this.shader = shader; name = shader?.name; }
+        public Material(Shader shader) { name = shader?.name; }
     }
 
     public class Renderer : Component
@@ -93,7 +92,6 @@ namespace UnityEngine
         readonly MainModule mainModule = new MainModule();
         public EmissionModule emission => emissionModule;
         public MainModule main => mainModule;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
+        public void Play() { }
     }
 }
