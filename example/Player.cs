@@ -120,6 +120,7 @@ public static class Player
         select.Lock = Obj("Lock");
         select.Lock.AddComponent<Animator>();
         select.fighterloopparticle = Obj("fighterloopparticle");
+        select.fighterloopparticle.SetActive(false); // hidden until the lock has opened
 
         // The parts lie behind the drag area, so Getlast finds a part where one is under the tap.
         var game = Target("game", null, 0, 0, 0, 12, 4);

@@ -202,6 +202,11 @@ public class elrivex_Scene442 : MonoBehaviour
         yield return ShellLetter.shellExit();
 
         ButtonBack.RemoveListenerFun();
+        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[442])
+        {
+            elrivexGameManager.getInstance().PermanentData.LevelLock[442] = true;
+            elrivexGameManager.getInstance().SavePermanentData();
+        }
         dog.PlayAnimation(new DogState(D_Type.type_z, d_st.HappyTalk_z, Direct.right));
         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, DogVoice22);
         yield return new WaitForSeconds(DogVoice22.length);

@@ -26,8 +26,8 @@ public class elrivex_Scene443 : MonoBehaviour
     public  GameObject Ufo;
     public Transform[] enemyDestposs;
     /// <summary>
-    /// The list is static, so it outlives the scene; the ending loop below empties it before
-    /// leaving.
+    /// The list is static, so it outlives the scene; Start empties it, and the ending loop below
+    /// empties it before leaving.
     /// </summary>
     public static List<GameObject> enemyfighterList = new List<GameObject>();
     public GameObject fightBullet;
@@ -54,6 +54,12 @@ public class elrivex_Scene443 : MonoBehaviour
     public AudioClip BGM2, BGM3;
     void Start()
     {
+        RightName = string.Empty;
+        b_FightUpdate = true;
+        b_wait = false;
+        i_bout = 1;
+        enemyfighterList.Clear();
+        b_fire = true;
         StartCoroutine("CreatStoneLoop");
         StartCoroutine("FightUpdate");
         StartCoroutine("PlayTrailoopParticle");

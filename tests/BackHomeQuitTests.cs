@@ -1,14 +1,11 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 4 and 5: Back, Home and Quit, in the scenes the start lays out and a lesson scene.</summary>
 public class BackHomeQuitTests : GameTest
 {
-    static string Scene => SceneManager.GetActiveScene().name;
-
     static GameObject LessonWithBackButton(string scene)
     {
         Host.LoadScene(scene);
@@ -41,24 +38,19 @@ public class BackHomeQuitTests : GameTest
 
         Host.Tap("part1");
         Assert.Equal("elrivex_Scene153", Scene);
+        NoErrors();
     }
 
     [Fact]
-    public void EscapeGoesBackFromALessonButTheBonusSceneSavesNothing()
+    public void EscapeGoesBackFromTheBonusSceneAndSavesNothing()
     {
         Player.Start();
-        LessonWithBackButton("elrivex_Scene231");
-        Host.Key(KeyCode.Escape);
-        Host.Run(0.5f);
-        Assert.Equal("elrivex_Select", Scene);
-        Assert.Equal("elrivex_Scene231", elrivexGameManager.getInstance().PermanentData.LsceneName['2']);
-
         LessonWithBackButton("elrivex_Scene444");
         Host.Key(KeyCode.Escape);
         Host.Run(0.5f);
         Assert.Equal("elrivex_Select", Scene);
-        var data = elrivexGameManager.getInstance().PermanentData;
-        Assert.DoesNotContain("elrivex_Scene444", data.LsceneName.Values);
+        Assert.DoesNotContain("elrivex_Scene444", elrivexGameManager.getInstance().PermanentData.LsceneName.Values);
+        NoErrors();
     }
 
     [Fact]
@@ -76,6 +68,7 @@ public class BackHomeQuitTests : GameTest
         Host.Key(KeyCode.Escape);
         Host.Run(0.5f);
         Assert.Equal("elrivex_Home", Scene);
+        NoErrors();
     }
 
     [Fact]
@@ -94,5 +87,6 @@ public class BackHomeQuitTests : GameTest
         Host.Run(0.3f);
         Host.Key(KeyCode.Escape);
         Assert.True(Host.Quit);
+        NoErrors();
     }
 }

@@ -26,7 +26,7 @@ public class Lesson1ATests : LessonTest
             Clips(s);
         });
 
-        Assert.True(Host.RunUntil(() => Loaded("elrivex_Scene112"), 10));
+        Reaches("elrivex_Scene112", 10);
         Assert.Equal(new[] { "DogVoice1", "RobotVoice1", "DogVoice2", "RobotVoice2" }, Host.Sounds);
         NoErrors();
     }
@@ -93,7 +93,7 @@ public class Lesson1ATests : LessonTest
                      Host.Sounds.Where(n => n != "Effect_Yun"));
         Host.Tap("Robot");
         Assert.False(s.handpoint.activeSelf);
-        Assert.True(Host.RunUntil(() => Loaded("elrivex_Scene120"), 2));
+        Reaches("elrivex_Scene120", 2);
         NoErrors();
     }
 
@@ -123,7 +123,7 @@ public class Lesson1ATests : LessonTest
         Assert.True(s.replayButton.activeSelf);
         Assert.Equal("full2", s.curLetterS[0].GetComponent<SpriteRenderer>().sprite.name);
         Host.Tap(s.NextButton);
-        Assert.True(Host.RunUntil(() => Loaded("elrivex_Scene131"), 1));
+        Reaches("elrivex_Scene131", 1);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[120]);
         Assert.True(Saved().LevelLock[120]);
         NoErrors();
@@ -138,7 +138,7 @@ public class Lesson1ATests : LessonTest
 
         Assert.True(Host.RunUntil(() => skipImage.enabled, 5));
         Host.Tap(s.buttonSkip.gameObject);
-        Assert.True(Host.RunUntil(() => Loaded("elrivex_Scene131"), 1));
+        Reaches("elrivex_Scene131", 1);
         NoErrors();
     }
 
@@ -174,7 +174,7 @@ public class Lesson1ATests : LessonTest
         Assert.True(Host.RunUntil(() => Host.Triggers(s.view1Anima).Contains("ToOne"), 1));
         events.SetRobotAndDog(1);
         Assert.True(s.robot.gameObject.activeSelf);
-        Assert.True(Host.RunUntil(() => Loaded("elrivex_Scene132"), 3));
+        Reaches("elrivex_Scene132", 3);
         Assert.True(s.doorAnima.enabled);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[131]);
         Assert.True(Saved().LevelLock[131]);
@@ -326,8 +326,6 @@ public class Lesson1ATests : LessonTest
 
     static Transform[] Path(string name, int n) =>
         Enumerable.Range(0, n).Select(i => Obj("path_" + name + i, null, new Vector3(0.05f * i - 1, 1)).transform).ToArray();
-
-    static bool Loaded(string scene) => Host.Log.Contains("Scene loaded: " + scene);
 
     /// <summary>Presses on the object, moves the pointer through the world points, ten frames a leg, releases.</summary>
     static void DragThrough(GameObject target, params Vector3[] points)

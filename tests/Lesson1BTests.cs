@@ -36,11 +36,7 @@ public class Lesson1BTests : LessonTest
             s.view2Anima = board.AddComponent<Animator>();
             s.ShowLetter = Add<SpriteRenderer>("ShowLetter", board);
             s.LineLetter = Add<SpriteRenderer>("LineLetter", board);
-            var pen = Add<elrivex_Pen>("Pen");
-            pen.gameObject.AddComponent<LineRenderer>();
-            Obj("MoveStar", pen.gameObject);
-            pen.penTexture = Obj("PenTexture");
-            s.Pens = new[] { pen };
+            s.Pens = new[] { Pen() };
             string[] aoe = { "a", "o", "e" };
             s.Letters = new GameObject[3];
             s.orderNum = new GameObject[3];
@@ -66,13 +62,13 @@ public class Lesson1BTests : LessonTest
         {
             Host.Tap(s.Letters[i]);
             Host.Run(1.1f); // the board turns to the letter
-            Trace(paths[i].Select(p => p.position).ToArray());
+            Trace(paths[i]);
             Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 20));
         }
         Assert.All(s.Letters, l => Assert.True(l.GetComponent<elrivex_LetterAOE>().b_isRight));
 
         Host.Tap("hintPoint");
-        Assert.Contains("Scene loaded: elrivex_Scene140", Host.Log);
+        Assert.Equal("elrivex_Scene140", Scene);
         Assert.True(Saved().LevelLock[132]);
         NoErrors();
     }
@@ -107,7 +103,7 @@ public class Lesson1BTests : LessonTest
         Assert.Equal("bpmfbpmf", string.Concat(Host.Sounds.Where(n => n.Length == 1)));
 
         Host.Tap(s.nextButton2.gameObject);
-        Assert.Contains("Scene loaded: elrivex_Scene151", Host.Log);
+        Assert.Equal("elrivex_Scene151", Scene);
         Assert.True(Saved().LevelLock[140]);
         NoErrors();
     }
@@ -196,7 +192,7 @@ public class Lesson1BTests : LessonTest
 
         Host.Tap(s.NextSceneButton.gameObject);
         Host.Run(0.6f);
-        Assert.Contains("Scene loaded: elrivex_Scene152", Host.Log);
+        Assert.Equal("elrivex_Scene152", Scene);
         Assert.True(Saved().LevelLock[151]);
         NoErrors();
     }
@@ -208,7 +204,7 @@ public class Lesson1BTests : LessonTest
         var s = Lay152();
         Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 10));
         Host.Tap("missile");
-        Assert.Contains("Scene loaded: elrivex_Scene153", Host.Log);
+        Assert.Equal("elrivex_Scene153", Scene);
         NoErrors();
     }
 
@@ -218,7 +214,7 @@ public class Lesson1BTests : LessonTest
         elrivex_Scene152.b_missile = true; // as 153 leaves it
         Host.LoadScene("elrivex_Scene152");
         Lay152();
-        Assert.True(Host.RunUntil(() => Host.Log.Contains("Scene loaded: elrivex_Select"), 5));
+        Reaches("elrivex_Select", 5);
         Assert.False(elrivex_Scene152.b_missile);
         NoErrors();
     }
@@ -259,7 +255,7 @@ public class Lesson1BTests : LessonTest
         Assert.Equal(0, s.missileParticle.emission.rateOverTime.constant);
 
         Host.Drag(s.missile, s.missile.transform.position + new Vector3(0, 3, 0));
-        Assert.True(Host.RunUntil(() => Host.Log.Contains("Scene loaded: elrivex_Scene152"), 5));
+        Reaches("elrivex_Scene152", 5);
         Assert.True(elrivex_Scene152.b_missile);
         Assert.Equal("elrivex_Scene111", Saved().LsceneName['1']);
         NoErrors();
@@ -304,18 +300,5 @@ public class Lesson1BTests : LessonTest
         string said = Host.Sounds.Skip(mark).First(n => n.StartsWith("say "));
         Host.Run(then);
         return said.Substring(4);
-    }
-
-    /// <summary>Presses on the first point, moves through the others in 0.1-unit steps, releases.</summary>
-    static void Trace(Vector3[] points)
-    {
-        Host.Press(points[0]);
-        for (int i = 1; i < points.Length; i++)
-            for (int k = 1; k <= 8; k++)
-            {
-                Host.PointAt(points[i - 1] + (points[i] - points[i - 1]) * (k / 8f));
-                Host.Frame();
-            }
-        Host.Release();
     }
 }

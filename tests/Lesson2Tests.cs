@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DragonBones;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -33,7 +32,7 @@ public class Lesson2Tests : LessonTest
         Assert.True(Host.RunUntil(() => hint.activeSelf, 10));
         Assert.Equal(new[] { "RobotVoice1", "dogVoice", "RobotVoice2" }, Host.Sounds);
         Host.Tap("Robot");
-        Assert.True(Reaches("elrivex_Scene212", 2));
+        Reaches("elrivex_Scene212", 2);
         NoErrors();
     }
 
@@ -71,7 +70,7 @@ public class Lesson2Tests : LessonTest
         foreach (var heard in new[] { "i1", "u1", "yu1", "RobotVoice9", "i4", "tone11" })
             Assert.Contains(heard, Host.Sounds);
         Host.Tap(s.nextButton);
-        Assert.True(Reaches("elrivex_Scene221", 2));
+        Reaches("elrivex_Scene221", 2);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[212]);
         Assert.True(Saved().LevelLock[212]);
         NoErrors();
@@ -99,7 +98,7 @@ public class Lesson2Tests : LessonTest
         Assert.Equal("02", robotClip.lastAnimationState.name);
         s.dog.GetComponent<AnimaEvents>().DogPlayAnima();
         Assert.Equal("stand1", s.dog.DogArmature_b.animation.lastAnimationState.name);
-        Assert.True(Reaches("elrivex_Scene222", 2));
+        Reaches("elrivex_Scene222", 2);
         Assert.True(Saved().LevelLock[221]);
         NoErrors();
     }
@@ -116,7 +115,7 @@ public class Lesson2Tests : LessonTest
         Assert.Contains("erroraudio", Host.Sounds);
         Assert.True(Host.RunUntil(() => s.Ladder.cur_st == elrivexLadder.st.NULL, 5));
         Assert.Equal(-1f, s.Ladder.Ladders[2].transform.localPosition.y, 3);
-        Assert.Equal("elrivex_Scene221", SceneManager.GetActiveScene().name);
+        Assert.Equal("elrivex_Scene221", Scene);
         Assert.False(elrivexGameManager.getInstance().PermanentData.LevelLock[221]);
         NoErrors();
     }
@@ -158,7 +157,7 @@ public class Lesson2Tests : LessonTest
         Assert.True(Host.RunUntil(() => Host.Sounds.Contains("RobotVoice17"), 10));
         Host.Run(0.6f);
         Host.Tap("Robot");
-        Assert.True(Reaches("elrivex_Scene231", 1));
+        Reaches("elrivex_Scene231", 1);
         Assert.True(Saved().LevelLock[222]);
         NoErrors();
     }
@@ -180,7 +179,7 @@ public class Lesson2Tests : LessonTest
         Assert.True(Host.RunUntil(() => s.NextAndReplay.activeSelf, 40));
         Assert.Contains("pair8_1", Host.Sounds);
         Host.Tap(s.nextButton.gameObject);
-        Assert.True(Reaches("elrivex_Scene241", 1));
+        Reaches("elrivex_Scene241", 1);
         Assert.True(Saved().LevelLock[231]);
         NoErrors();
     }
@@ -198,7 +197,7 @@ public class Lesson2Tests : LessonTest
             Assert.True(Hear(letter, 15));
             Host.Tap(s.EnemyRobot.First(r => r.IsrightName == letter).gameObject);
         }
-        Assert.True(Reaches("elrivex_Scene242", 10));
+        Reaches("elrivex_Scene242", 10);
         Assert.Equal(4, Host.Sounds.Count(n => n == "rightAudio"));
         Assert.True(Saved().LevelLock[241]);
         NoErrors();
@@ -226,7 +225,7 @@ public class Lesson2Tests : LessonTest
         Assert.True(s.Energybar.bar.fillAmount >= 0.98f);
         Assert.True(Saved().LevelLock[242]);
         Host.Tap(s.NextButton.gameObject);
-        Assert.True(Reaches("elrivex_Scene243", 1));
+        Reaches("elrivex_Scene243", 1);
         NoErrors();
     }
 
@@ -249,7 +248,7 @@ public class Lesson2Tests : LessonTest
         var missile = s.missile.GetComponent<BoxCollider2D>();
         Assert.True(Host.RunUntil(() => missile.enabled, 20));
         Host.Drag(s.missile, s.missile.transform.position + Vector3.up * 2, 0.3f);
-        Assert.True(Reaches("elrivex_Select", 2));
+        Reaches("elrivex_Select", 2);
         Assert.Equal("elrivex_Scene211", Saved().LsceneName['2']);
         NoErrors();
     }
@@ -500,16 +499,6 @@ public class Lesson2Tests : LessonTest
         jump.enabled = false;
     }
 
-    static elrivex_Pen Pen(GameObject parent)
-    {
-        var go = Obj("Pen", parent);
-        go.AddComponent<LineRenderer>();
-        var pen = go.AddComponent<elrivex_Pen>();
-        Hidden("movestar", go);
-        pen.penTexture = Hidden("penTexture", parent);
-        return pen;
-    }
-
     /// <summary>Points on a line at y = 1, left to right.</summary>
     static Transform[] Path(GameObject parent, int count, float step) =>
         Enumerable.Range(0, count).Select(k => Obj("point" + k, parent, new Vector3(-5 + step * k, 1, 0)).transform).ToArray();
@@ -554,8 +543,6 @@ public class Lesson2Tests : LessonTest
 
     // ---- Driving ----
 
-    static bool Reaches(string scene, float seconds) => Host.RunUntil(() => SceneManager.GetActiveScene().name == scene, seconds);
-
     /// <summary>Runs until the named sound plays (from now on).</summary>
     static bool Hear(string name, float seconds) => HearOneOf(new[] { name }, seconds) != null;
 
@@ -591,13 +578,5 @@ public class Lesson2Tests : LessonTest
             Host.Frame();
         }
         Assert.NotEqual(elrivex_Joystack.Direct.Zero, stick.direct);
-    }
-
-    /// <summary>Presses on the first point of a letter, runs the pointer through the rest, lets go.</summary>
-    static void Trace(Transform[] path)
-    {
-        Host.Press(path[0].position);
-        foreach (var p in path.Skip(1)) { Host.PointAt(p.position); Host.Frame(); }
-        Host.Release();
     }
 }

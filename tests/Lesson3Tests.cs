@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -337,7 +336,7 @@ public class Lesson3Tests : LessonTest
         }
         Assert.True(Host.RunUntil(() => s.Attackhint.activeSelf, 30));
         Host.Tap("BacteriaBoat");
-        Assert.True(Host.RunUntil(() => Loaded("elrivex_Select"), 20));
+        Reaches("elrivex_Select", 20);
 
         var saved = (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
         Assert.Equal("elrivex_Scene311", saved.LsceneName['3']);
@@ -506,18 +505,6 @@ public class Lesson3Tests : LessonTest
     static Transform[] Stroke(GameObject letter) =>
         Enumerable.Range(0, 4).Select(i => Obj("path" + i, letter, new Vector3(-0.75f + 0.5f * i, 0, 0)).transform).ToArray();
 
-    static elrivex_Pen Pen(GameObject letter)
-    {
-        var pen = Add<elrivex_Pen>("pen", letter);
-        pen.gameObject.AddComponent<LineRenderer>();
-        Obj("movestar", pen.gameObject);
-        pen.penTexture = Obj("penTexture", letter);
-        return pen;
-    }
-
-    /// <summary>Draws the stroke with the finger, from its first point to its last.</summary>
-    static void Trace(Transform[] path) => Host.Drag(path[0].gameObject, path[^1].position, 0.5f);
-
     /// <summary>Runs until a new sound that fits is heard, and on past its end; returns its name.</summary>
     static string Heard(Func<string, bool> fits, float maxSeconds = 30)
     {
@@ -528,12 +515,10 @@ public class Lesson3Tests : LessonTest
         return heard;
     }
 
-    static bool Loaded(string scene) => SceneManager.GetActiveScene().name == scene;
-
     /// <summary>The next scene is loaded, and LevelLock[n] is set and saved.</summary>
     static void Reached(string scene, ushort lockN)
     {
-        Assert.True(Host.RunUntil(() => Loaded(scene), 30), "not loaded: " + scene);
+        Reaches(scene, 30);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[lockN]);
         var saved = (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
         Assert.True(saved.LevelLock[lockN]);

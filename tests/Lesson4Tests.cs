@@ -2,7 +2,6 @@ using System.Linq;
 using DragonBones;
 using FireFangFighter;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -224,6 +223,10 @@ public class Lesson4Tests : LessonTest
         events.SetDogAndRobotTrue();
         Reaches("elrivex_Scene441", 10);
         Assert.True(Saved().LevelLock[431]);
+
+        // The clip event that names a scene loads it.
+        events.LoadNextScene("elrivex_Scene431");
+        Reaches("elrivex_Scene431", 0.1f);
     }
 
     [Fact]
@@ -264,30 +267,9 @@ public class Lesson4Tests : LessonTest
     }
 
     [Fact]
-    public void Scene442_DragTheStoneWithTheSaidFinalOntoTheShellSixTimesThenGoesTo443()
+    public void Scene442_DragTheStoneWithTheSaidFinalOntoTheShellSixTimesThenSavesAndGoesTo443_ThenOffersSkip()
     {
-        Host.LoadScene("elrivex_Scene442");
-        elrivex_Scene442 s = null;
-        AnimaEvents events = null;
-        Host.Lay(() =>
-        {
-            Camera();
-            s = Manager<elrivex_Scene442>();
-            s.ButtonBack = Back(); s.ButtonSkip = Skip();
-            s.dog = MakeDog(new Vector3(3, -3)); s.dog.gameObject.SetActive(false);
-            s.robot = MakeRobot(new Vector3(-3, -3)); s.robot.gameObject.SetActive(false);
-            s.ShellLetter = Shell();
-            events = s.ShellLetter.gameObject.AddComponent<AnimaEvents>();
-            s.letterCreatPos = new[] { Obj("slot0", null, new Vector3(-3, -2)).transform, Obj("slot1", null, new Vector3(3, -2)).transform };
-            var shelf = Shelf();
-            s.stone_ao = Target("stone_ao", shelf);
-            s.stone_ou = Target("stone_ou", shelf);
-            s.stone_iu = Target("stone_iu", shelf);
-            s.energybar = Add<elrivex_Energybar>("energybar");
-            s.energybar.bar = Add<Image>("bar", s.energybar.gameObject);
-            s.energybar.Effect = Hidden("effect", s.energybar.gameObject);
-            Clips(s, 0.2f);
-        });
+        var s = Lay442(out var events);
         for (int round = 0; round < 6; round++)
         {
             Assert.True(Host.RunUntil(() => s.letterCreatPos.All(p => p.childCount == 1), 5));
@@ -305,26 +287,68 @@ public class Lesson4Tests : LessonTest
         events.SetDogAndRobot();
         Assert.True(s.dog.gameObject.activeSelf && s.robot.gameObject.activeSelf);
         Reaches("elrivex_Scene443", 3);
+        Assert.True(Saved().LevelLock[442]);
+
+        // The next visit offers Skip once the robot has spoken.
+        s = Lay442(out _);
+        Host.Run(0.3f);
+        Assert.True(s.ButtonSkip.GetComponent<Image>().enabled);
+        Host.Tap(s.ButtonSkip.gameObject);
+        Reaches("elrivex_Scene443", 0.1f);
+    }
+
+    static elrivex_Scene442 Lay442(out AnimaEvents events)
+    {
+        Host.LoadScene("elrivex_Scene442");
+        elrivex_Scene442 s = null;
+        AnimaEvents shellEvents = null;
+        Host.Lay(() =>
+        {
+            Camera();
+            s = Manager<elrivex_Scene442>();
+            s.ButtonBack = Back(); s.ButtonSkip = Skip();
+            s.dog = MakeDog(new Vector3(3, -3)); s.dog.gameObject.SetActive(false);
+            s.robot = MakeRobot(new Vector3(-3, -3)); s.robot.gameObject.SetActive(false);
+            s.ShellLetter = Shell();
+            shellEvents = s.ShellLetter.gameObject.AddComponent<AnimaEvents>();
+            s.letterCreatPos = new[] { Obj("slot0", null, new Vector3(-3, -2)).transform, Obj("slot1", null, new Vector3(3, -2)).transform };
+            var shelf = Shelf();
+            s.stone_ao = Target("stone_ao", shelf);
+            s.stone_ou = Target("stone_ou", shelf);
+            s.stone_iu = Target("stone_iu", shelf);
+            s.energybar = Add<elrivex_Energybar>("energybar");
+            s.energybar.bar = Add<Image>("bar", s.energybar.gameObject);
+            s.energybar.Effect = Hidden("effect", s.energybar.gameObject);
+            Clips(s, 0.2f);
+        });
+        events = shellEvents;
+        return s;
     }
 
     [Fact]
-    public void Scene443_SixKillsOnTheSaidEnemyUnlockTheBonusAndGoToSelect()
+    public void Scene443_SixKillsOnTheSaidEnemyUnlockTheBonusAndGoToSelect_EachTimeItIsPlayed()
     {
-        var s = Lay443();
-        var fighter = s.FigherPlayer;
-        for (int kill = 0; kill < 6; kill++)
+        // A first visit is left in mid-fight; then the lesson is played through twice in the same session.
+        Lay443();
+        Assert.True(Host.RunUntil(() => elrivex_Scene443.b_wait, 5));
+        for (int play = 0; play < 2; play++)
         {
-            GameObject target = null;
-            Assert.True(Host.RunUntil(() => (target = Enemies(s).FirstOrDefault(e => e.name == elrivex_Scene443.RightName)) != null, 5));
-            Assert.Contains(target.name, Host.Sounds);
-            Host.Drag(fighter, new Vector3(target.transform.position.x, fighter.transform.position.y), 0.2f);
-            Assert.True(Host.RunUntil(() => target == null, 2));
+            var s = Lay443();
+            var fighter = s.FigherPlayer;
+            for (int kill = 0; kill < 6; kill++)
+            {
+                GameObject target = null;
+                Assert.True(Host.RunUntil(() => (target = Enemies(s).FirstOrDefault(e => e.name == elrivex_Scene443.RightName)) != null, 5));
+                Assert.Contains(target.name, Host.Sounds);
+                Host.Drag(fighter, new Vector3(target.transform.position.x, fighter.transform.position.y), 0.2f);
+                Assert.True(Host.RunUntil(() => target == null, 2));
+            }
+            Reaches("elrivex_Select", 20);
+            var saved = Saved();
+            Assert.True(saved.b_elrivexScene444);
+            Assert.Equal("elrivex_Scene411", saved.LsceneName['4']);
+            Assert.Empty(elrivex_Scene443.enemyfighterList);
         }
-        Reaches("elrivex_Select", 20);
-        var saved = Saved();
-        Assert.True(saved.b_elrivexScene444);
-        Assert.Equal("elrivex_Scene411", saved.LsceneName['4']);
-        Assert.Empty(elrivex_Scene443.enemyfighterList);
     }
 
     [Fact]
@@ -395,11 +419,7 @@ public class Lesson4Tests : LessonTest
         letter.orderNum = Hidden("orderNum", go);
         letter.CurPath = new[] { Obj("p0", go).transform, Obj("p1", go, Vector3.right).transform };
         letter.GuaidianIndexs = new[] { 1 };
-        var pen = Obj("pen", go);
-        pen.AddComponent<LineRenderer>();
-        Hidden("movestar", pen);
-        letter.Pens = new[] { pen.AddComponent<elrivex_Pen>() };
-        letter.Pens[0].penTexture = Hidden("penTexture", go);
+        letter.Pens = new[] { Pen(go) };
         letter.robotLetterVoice = Clip("letter" + i, 0.2f);
         return letter;
     }
@@ -475,13 +495,6 @@ public class Lesson4Tests : LessonTest
 
     static elrivex_Scene443 Lay443()
     {
-        // The fight's state is static: a fresh player process starts with these.
-        elrivex_Scene443.i_bout = 1;
-        elrivex_Scene443.b_FightUpdate = true;
-        elrivex_Scene443.b_wait = false;
-        elrivex_Scene443.b_fire = true;
-        elrivex_Scene443.RightName = string.Empty;
-        elrivex_Scene443.enemyfighterList.Clear();
         Host.LoadScene("elrivex_Scene443");
         elrivex_Scene443 s = null;
         Host.Lay(() =>
@@ -563,10 +576,4 @@ public class Lesson4Tests : LessonTest
     static System.Collections.Generic.IEnumerable<GameObject> Enemies(elrivex_Scene443 s) =>
         s.enemyDestposs.Where(p => p.childCount == 1).Select(p => p.GetChild(0).gameObject)
                        .Where(e => e.GetComponent<BoxCollider2D>().enabled).ToList();
-
-    static void Reaches(string scene, float maxSeconds)
-    {
-        Assert.True(Host.RunUntil(() => SceneManager.GetActiveScene().name == scene, maxSeconds), "still in " + SceneManager.GetActiveScene().name);
-        NoErrors();
-    }
 }

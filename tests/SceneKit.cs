@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using DragonBones;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Every test starts from an empty world, with its own persistent data folder and a fixed seed.
@@ -78,6 +79,17 @@ public abstract class GameTest : IDisposable
     }
 
     public static void NoErrors() => Xunit.Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
+
+    public static string Scene => SceneManager.GetActiveScene().name;
+
+    public static bool Loaded(string scene) => Scene == scene;
+
+    /// <summary>Runs until the scene is the active one, with no error logged on the way.</summary>
+    public static void Reaches(string scene, float maxSeconds)
+    {
+        Xunit.Assert.True(Host.RunUntil(() => Loaded(scene), maxSeconds), "still in " + Scene);
+        NoErrors();
+    }
 }
 
 /// <summary>The characters and buttons most lesson scenes share.</summary>
@@ -117,6 +129,29 @@ public abstract class LessonTest : GameTest
         go.AddComponent<AudioSource>();
         go.AddComponent<Animator>().enabled = false;
         return go.AddComponent<Robot>();
+    }
+
+    /// <summary>A pen as the letters hold it: a line with its moving star, and the pen texture beside it, both hidden.</summary>
+    public static elrivex_Pen Pen(GameObject parent = null)
+    {
+        var pen = Add<elrivex_Pen>("Pen", parent);
+        pen.gameObject.AddComponent<LineRenderer>();
+        Hidden("movestar", pen.gameObject);
+        pen.penTexture = Hidden("penTexture", parent);
+        return pen;
+    }
+
+    /// <summary>Presses on the first point, moves through the others eight frames a leg, lets go.</summary>
+    public static void Trace(Transform[] path)
+    {
+        Host.Press(path[0].position);
+        for (int i = 1; i < path.Length; i++)
+            for (int k = 1; k <= 8; k++)
+            {
+                Host.PointAt(path[i - 1].position + (path[i].position - path[i - 1].position) * (k / 8f));
+                Host.Frame();
+            }
+        Host.Release();
     }
 
     public static elrivexMicroPhone Mic()

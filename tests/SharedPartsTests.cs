@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SharedPartsTests : GameTest
@@ -195,38 +194,6 @@ public class SharedPartsTests : GameTest
         dog.DogArmature_z = Armature("DogZ", dog.gameObject);
         dog.DogArmature_cRun = Armature("DogCRun", dog.gameObject);
         return dog;
-    }
-
-    // Only scene 431's handlers here; the lesson tests reach the others through their scenes.
-    [Fact]
-    public void AnimationEventsOf431ShowAndHideTheRobotAndDogAndLoadTheNextScene()
-    {
-        Host.LoadScene("elrivex_Scene431");
-        elrivex_Scene431 scene = null;
-        AnimaEvents events = null;
-        Host.Lay(() =>
-        {
-            scene = Add<elrivex_Scene431>("Manager");
-            scene.enabled = false; // only looked up here; its own lesson is left out
-            scene.robot = MakeRobot();
-            scene.dog = MakeDog();
-            scene.robot.gameObject.SetActive(false);
-            scene.dog.gameObject.SetActive(false);
-            events = Add<AnimaEvents>("Fighter");
-        });
-        Host.Run(0.1f);
-
-        events.SetDogAndRobotTrue();
-        Assert.True(scene.robot.gameObject.activeSelf && scene.dog.gameObject.activeSelf);
-        Assert.True(scene.robot.transform.localPosition == new Vector3(0.33f, -3.81f, 0));
-        Assert.True(scene.dog.transform.localPosition == new Vector3(3.34f, -3.77f, 0));
-        events.SetDogAndRobotFalse();
-        Assert.False(scene.robot.gameObject.activeSelf || scene.dog.gameObject.activeSelf);
-
-        events.LoadNextScene("elrivex_Scene441");
-        Host.Run(0.05f);
-        Assert.Equal("elrivex_Scene441", SceneManager.GetActiveScene().name);
-        NoErrors();
     }
 
     [Fact]

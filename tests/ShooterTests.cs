@@ -313,9 +313,7 @@ public class ShooterTests : GameTest
         Assert.Equal(2, SavedBest());
 
         Host.Tap(scene.Record.nextButton.gameObject);
-        Assert.True(Host.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "elrivex_Select", 2));
-        Assert.Contains("Scene loaded: elrivex_Select", Host.Log);
-        NoErrors();
+        Reaches("elrivex_Select", 2);
     }
 
     [Fact]
@@ -340,10 +338,11 @@ public class ShooterTests : GameTest
     }
 
     [Fact]
-    public void AgainReturnsEverythingToThePoolAndStartsANewRound()
+    public void AgainReturnsEverythingToThePoolAndStartsANewRoundFromScoreZero()
     {
         var scene = Scene444();
         var plane = scene.fighterPlayer;
+        ShootDownAnEnemy(scene);
         var seen = new System.Collections.Generic.HashSet<GameObject>();
         Assert.True(Host.RunUntil(() => { seen.UnionWith(scene.EnemyList); return !plane.Curfighter.activeSelf; }, 30));
         Host.Run(1.5f);
@@ -355,6 +354,7 @@ public class ShooterTests : GameTest
         Assert.Equal(new[] { "Exit" }, Host.Triggers(scene.Record.GetComponent<Animator>()));
         Assert.True(plane.Curfighter.activeSelf);
         Assert.True(scene.b_palyingTime);
+        Assert.Equal(0, scene.CurScore);
 
         // The new round: the plane flies in again with full health, the enemies come back from the pool.
         Assert.True(Host.RunUntil(() => plane.GetComponent<PolygonCollider2D>().enabled, 5));

@@ -1,13 +1,10 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>Jobs 1-3 through the start's own layout (example/Player.cs).</summary>
 public class StartTests : GameTest
 {
-    static string Scene => SceneManager.GetActiveScene().name;
-
     static GameObject Bacterium(int pos)
     {
         var parent = GameObject.Find("Pos" + pos).transform;
@@ -34,9 +31,8 @@ public class StartTests : GameTest
 
         Host.Run(50);
         Assert.Equal(Player.LoadingScene, Scene);
-        Assert.True(Host.RunUntil(() => Scene == "elrivex_Home", 50));
+        Reaches("elrivex_Home", 50);
         Assert.InRange(Time.time, 99f, 102f);
-        NoErrors();
     }
 
     [Fact]
@@ -79,7 +75,9 @@ public class StartTests : GameTest
         Host.LoadScene("elrivex_Select");
         Host.Run(1.5f);
         Assert.Equal(new[] { "Color" }, Host.Triggers(GameObject.Find("Lock").GetComponent<Animator>()));
-        Assert.True(GameObject.Find("fighterloopparticle").activeSelf);
+        Assert.Null(GameObject.Find("fighterloopparticle"));
+        Host.Run(1);
+        Assert.NotNull(GameObject.Find("fighterloopparticle"));
         Assert.False(((elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data")).b_LocklpyScene444);
 
         Host.LoadScene("elrivex_Select");
@@ -88,6 +86,7 @@ public class StartTests : GameTest
         Assert.NotNull(GameObject.Find("fighterloopparticle"));
         Host.Tap("AircraftButton");
         Assert.Equal("elrivex_Scene444", Scene);
+        NoErrors();
     }
 
     [Fact]
@@ -99,6 +98,7 @@ public class StartTests : GameTest
         Host.Tap("AircraftButton");
         Host.Run(0.5f);
         Assert.Equal("elrivex_Select", Scene);
+        NoErrors();
     }
 
     [Fact]
@@ -111,5 +111,6 @@ public class StartTests : GameTest
         Assert.InRange(game.transform.position.x, 0.9f, 1.1f);
         Host.Drag(game, new Vector3(-5, 0, 0));
         Assert.Equal(-1.6f, game.transform.position.x);
+        NoErrors();
     }
 }

@@ -71,6 +71,7 @@ namespace FireFangFighter
         {
             i_difficultyValue = 1;
             smallBossNum = 0;
+            CurScore = 0;
             playingTime = playingTimeMax;
             b_palyingTime = true;
             b_enemyFight1 = true;
