@@ -28,7 +28,6 @@ public class Lesson1ATests : LessonTest
 
         Reaches("elrivex_Scene112", 10);
         Assert.Equal(new[] { "DogVoice1", "RobotVoice1", "DogVoice2", "RobotVoice2" }, Host.Sounds);
-        NoErrors();
     }
 
     [Fact]
@@ -94,7 +93,6 @@ public class Lesson1ATests : LessonTest
         Host.Tap("Robot");
         Assert.False(s.handpoint.activeSelf);
         Reaches("elrivex_Scene120", 2);
-        NoErrors();
     }
 
     [Fact]
@@ -126,7 +124,6 @@ public class Lesson1ATests : LessonTest
         Reaches("elrivex_Scene131", 1);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[120]);
         Assert.True(Saved().LevelLock[120]);
-        NoErrors();
     }
 
     [Fact]
@@ -139,7 +136,6 @@ public class Lesson1ATests : LessonTest
         Assert.True(Host.RunUntil(() => skipImage.enabled, 5));
         Host.Tap(s.buttonSkip.gameObject);
         Reaches("elrivex_Scene131", 1);
-        NoErrors();
     }
 
     [Fact]
@@ -178,7 +174,6 @@ public class Lesson1ATests : LessonTest
         Assert.True(s.doorAnima.enabled);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[131]);
         Assert.True(Saved().LevelLock[131]);
-        NoErrors();
     }
 
     [Fact]

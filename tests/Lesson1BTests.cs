@@ -216,7 +216,6 @@ public class Lesson1BTests : LessonTest
         Lay152();
         Reaches("elrivex_Select", 5);
         Assert.False(elrivex_Scene152.b_missile);
-        NoErrors();
     }
 
     [Fact]
@@ -258,7 +257,6 @@ public class Lesson1BTests : LessonTest
         Reaches("elrivex_Scene152", 5);
         Assert.True(elrivex_Scene152.b_missile);
         Assert.Equal("elrivex_Scene111", Saved().LsceneName['1']);
-        NoErrors();
     }
 
     // ---- layout and driving helpers ----

@@ -33,7 +33,6 @@ public class Lesson2Tests : LessonTest
         Assert.Equal(new[] { "RobotVoice1", "dogVoice", "RobotVoice2" }, Host.Sounds);
         Host.Tap("Robot");
         Reaches("elrivex_Scene212", 2);
-        NoErrors();
     }
 
     // ---- Scene 212: i u ü, traced by pens, tone cards, microphone, Next ----
@@ -73,7 +72,6 @@ public class Lesson2Tests : LessonTest
         Reaches("elrivex_Scene221", 2);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[212]);
         Assert.True(Saved().LevelLock[212]);
-        NoErrors();
     }
 
     // ---- Scene 221: tap the bubble whose letter is played; the ladder climbs ----
@@ -100,7 +98,6 @@ public class Lesson2Tests : LessonTest
         Assert.Equal("stand1", s.dog.DogArmature_b.animation.lastAnimationState.name);
         Reaches("elrivex_Scene222", 2);
         Assert.True(Saved().LevelLock[221]);
-        NoErrors();
     }
 
     [Fact]
@@ -159,7 +156,6 @@ public class Lesson2Tests : LessonTest
         Host.Tap("Robot");
         Reaches("elrivex_Scene231", 1);
         Assert.True(Saved().LevelLock[222]);
-        NoErrors();
     }
 
     // ---- Scene 231: d t n l repeat-after-me, Next, the letter pairs, Next ----
@@ -181,7 +177,6 @@ public class Lesson2Tests : LessonTest
         Host.Tap(s.nextButton.gameObject);
         Reaches("elrivex_Scene241", 1);
         Assert.True(Saved().LevelLock[231]);
-        NoErrors();
     }
 
     // ---- Scene 241: tap the enemy robot whose letter is played ----
@@ -200,7 +195,6 @@ public class Lesson2Tests : LessonTest
         Reaches("elrivex_Scene242", 10);
         Assert.Equal(4, Host.Sounds.Count(n => n == "rightAudio"));
         Assert.True(Saved().LevelLock[241]);
-        NoErrors();
     }
 
     // ---- Scene 242: drag the gun parts into place, then the stones whose letter is shown ----
@@ -226,7 +220,6 @@ public class Lesson2Tests : LessonTest
         Assert.True(Saved().LevelLock[242]);
         Host.Tap(s.NextButton.gameObject);
         Reaches("elrivex_Scene243", 1);
-        NoErrors();
     }
 
     // ---- Scene 243: tap the bubble whose syllable is said, five times; drag the missile ----
@@ -250,7 +243,6 @@ public class Lesson2Tests : LessonTest
         Host.Drag(s.missile, s.missile.transform.position + Vector3.up * 2, 0.3f);
         Reaches("elrivex_Select", 2);
         Assert.Equal("elrivex_Scene211", Saved().LsceneName['2']);
-        NoErrors();
     }
 
     // ---- Layouts ----

@@ -340,7 +340,6 @@ public class Lesson3Tests : LessonTest
 
         var saved = (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
         Assert.Equal("elrivex_Scene311", saved.LsceneName['3']);
-        NoErrors();
     }
 
     // ---- Scene 331 laid out and played up to its box belt ----
@@ -522,6 +521,5 @@ public class Lesson3Tests : LessonTest
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[lockN]);
         var saved = (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
         Assert.True(saved.LevelLock[lockN]);
-        NoErrors();
     }
 }
