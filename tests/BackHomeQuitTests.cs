@@ -33,7 +33,7 @@ public class BackHomeQuitTests : GameTest
         Assert.Equal("elrivex_Select", Scene);
         Assert.Single(Host.Log, l => l == "Scene loaded: elrivex_Select");
         Assert.Contains("click", Host.Sounds);
-        var saved = (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
+        var saved = Saved();
         Assert.Equal("elrivex_Scene153", saved.LsceneName['1']);
 
         Host.Tap("part1");

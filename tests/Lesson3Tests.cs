@@ -338,7 +338,7 @@ public class Lesson3Tests : LessonTest
         Host.Tap("BacteriaBoat");
         Reaches("elrivex_Select", 20);
 
-        var saved = (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
+        var saved = Saved();
         Assert.Equal("elrivex_Scene311", saved.LsceneName['3']);
     }
 
@@ -519,7 +519,7 @@ public class Lesson3Tests : LessonTest
     {
         Reaches(scene, 30);
         Assert.True(elrivexGameManager.getInstance().PermanentData.LevelLock[lockN]);
-        var saved = (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
+        var saved = Saved();
         Assert.True(saved.LevelLock[lockN]);
     }
 }

@@ -269,7 +269,7 @@ public class Lesson4Tests : LessonTest
     [Fact]
     public void Scene442_DragTheStoneWithTheSaidFinalOntoTheShellSixTimesThenSavesAndGoesTo443_ThenOffersSkip()
     {
-        var s = Lay442(out var events);
+        var s = Lay442();
         for (int round = 0; round < 6; round++)
         {
             Assert.True(Host.RunUntil(() => s.letterCreatPos.All(p => p.childCount == 1), 5));
@@ -284,24 +284,23 @@ public class Lesson4Tests : LessonTest
         // The shell's exit clip brings the dog and the robot in.
         Assert.True(Host.RunUntil(() => s.ShellLetter.GetComponent<Animator>().enabled, 3));
         Host.Run(1);
-        events.SetDogAndRobot();
+        s.ShellLetter.GetComponent<AnimaEvents>().SetDogAndRobot();
         Assert.True(s.dog.gameObject.activeSelf && s.robot.gameObject.activeSelf);
         Reaches("elrivex_Scene443", 3);
         Assert.True(Saved().LevelLock[442]);
 
         // The next visit offers Skip once the robot has spoken.
-        s = Lay442(out _);
+        s = Lay442();
         Host.Run(0.3f);
         Assert.True(s.ButtonSkip.GetComponent<Image>().enabled);
         Host.Tap(s.ButtonSkip.gameObject);
         Reaches("elrivex_Scene443", 0.1f);
     }
 
-    static elrivex_Scene442 Lay442(out AnimaEvents events)
+    static elrivex_Scene442 Lay442()
     {
         Host.LoadScene("elrivex_Scene442");
         elrivex_Scene442 s = null;
-        AnimaEvents shellEvents = null;
         Host.Lay(() =>
         {
             Camera();
@@ -310,7 +309,7 @@ public class Lesson4Tests : LessonTest
             s.dog = MakeDog(new Vector3(3, -3)); s.dog.gameObject.SetActive(false);
             s.robot = MakeRobot(new Vector3(-3, -3)); s.robot.gameObject.SetActive(false);
             s.ShellLetter = Shell();
-            shellEvents = s.ShellLetter.gameObject.AddComponent<AnimaEvents>();
+            s.ShellLetter.gameObject.AddComponent<AnimaEvents>();
             s.letterCreatPos = new[] { Obj("slot0", null, new Vector3(-3, -2)).transform, Obj("slot1", null, new Vector3(3, -2)).transform };
             var shelf = Shelf();
             s.stone_ao = Target("stone_ao", shelf);
@@ -321,7 +320,6 @@ public class Lesson4Tests : LessonTest
             s.energybar.Effect = Hidden("effect", s.energybar.gameObject);
             Clips(s, 0.2f);
         });
-        events = shellEvents;
         return s;
     }
 

@@ -80,6 +80,9 @@ public abstract class GameTest : IDisposable
 
     public static void NoErrors() => Xunit.Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
 
+    /// <summary>The progress saved in the persistent data folder, read back from the file.</summary>
+    public static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
+
     public static string Scene => SceneManager.GetActiveScene().name;
 
     public static bool Loaded(string scene) => Scene == scene;
@@ -97,8 +100,6 @@ public abstract class LessonTest : GameTest
 {
     /// <summary>The scene's root class, on the object its scripts look up as "Manager".</summary>
     public static T Manager<T>() where T : Component => Add<T>("Manager");
-
-    public static elrivexCCPermanentData Saved() => (elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data");
 
     public static GameObject Hidden(string name, GameObject parent = null)
     {

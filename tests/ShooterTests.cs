@@ -270,8 +270,6 @@ public class ShooterTests : GameTest
 
     static Animator Cover(FighterPlayer plane) => plane.cover.GetComponent<Animator>();
 
-    static int SavedBest() => ((elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data")).hidScore;
-
     /// <summary>Waits for the plane to fly in, then holds it and shoots until an enemy falls.</summary>
     static void ShootDownAnEnemy(Elrivex_Scene444 scene)
     {
@@ -310,7 +308,7 @@ public class ShooterTests : GameTest
         Assert.False(scene.MaskError.activeSelf);
         Assert.Equal(0, plane.troughbar.bar.fillAmount);
         Assert.Equal("2", scene.Record.HidScoreText.text);
-        Assert.Equal(2, SavedBest());
+        Assert.Equal(2, Saved().hidScore);
 
         Host.Tap(scene.Record.nextButton.gameObject);
         Reaches("elrivex_Select", 2);
@@ -377,7 +375,7 @@ public class ShooterTests : GameTest
         Assert.Equal("2", scene.Record.CurScoreText.text);
         Assert.Equal("50", scene.Record.HidScoreText.text);
         Assert.Equal(50, elrivexGameManager.getInstance().PermanentData.hidScore);
-        Assert.Equal(50, SavedBest());
+        Assert.Equal(50, Saved().hidScore);
         NoErrors();
     }
 

@@ -78,7 +78,7 @@ public class StartTests : GameTest
         Assert.Null(GameObject.Find("fighterloopparticle"));
         Host.Run(1);
         Assert.NotNull(GameObject.Find("fighterloopparticle"));
-        Assert.False(((elrivexCCPermanentData)IFile.Load(Application.persistentDataPath + "/ln_elrivex/data")).b_LocklpyScene444);
+        Assert.False(Saved().b_LocklpyScene444);
 
         Host.LoadScene("elrivex_Select");
         Host.Frame();
