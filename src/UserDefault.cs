@@ -39,8 +39,9 @@ public class UserDefault {
             XmlWriterSettings setting = new XmlWriterSettings();
             setting.Encoding = new System.Text.UTF8Encoding(false);//xml文件的编码格式  
             setting.Indent = true;
-            // The file is only created when missing. If the directory does not exist or cannot be
-            // written, this throws outside the try below and reaches the caller.
+            // The file is only created when missing, in a folder made if it is missing too. If it
+            // cannot be written, this throws outside the try below and reaches the caller.
+            Directory.CreateDirectory(Path.GetDirectoryName(xmlPath));
             XmlWriter xmlWriter = XmlWriter.Create(xmlPath, setting);
             xmlFile.Save(xmlWriter);
             xmlWriter.Flush();

@@ -130,10 +130,10 @@ public class SharedPartsTests : GameTest
     public void UserDefaultReadsBackWhatWasSetAndKeepsItInItsFile()
     {
         // It writes under data/data/<package>/files relative to the working directory, which is
-        // the device's root on Android: a temp folder stands in for it here.
+        // the device's root on Android: an empty temp folder stands in for a desktop's here.
         string cwd = Directory.GetCurrentDirectory();
         string root = Path.Combine(Host.PersistentDataPath, "device");
-        Directory.CreateDirectory(Path.Combine(root, "data/data/com.elrivex.pinyin/files"));
+        Directory.CreateDirectory(root);
         Directory.SetCurrentDirectory(root);
         try
         {
