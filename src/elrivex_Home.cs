@@ -62,8 +62,8 @@ public class elrivex_Home : MonoBehaviour
                 gtmp.transform.position = CreatPos.position;
                 gtmp.transform.SetParent(Pos[i]);
                 gtmp.GetComponent<Animator>().enabled=true;
+                EnemyList.Add(gtmp);
                 yield return gtmp.transform.MoveTo(Vector3.zero, 4, true);
-                EnemyList.Add(gtmp);                
             }
             // The next wave waits until every bacterium has been clicked and removed from the
             // list, plus two seconds.

@@ -62,6 +62,19 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void ABacteriumTappedOnItsWayInStillLetsTheNextWaveCome()
+    {
+        StartAt("elrivex_Home");
+        Host.Run(2.2f);
+        var wave = new[] { Bacterium(0), Bacterium(1) };
+        foreach (var b in wave) Host.Tap(b);
+        Host.Run(5);
+        Assert.All(wave, b => Assert.True(b == null));
+        Assert.NotNull(Bacterium(0));
+        NoErrors();
+    }
+
+    [Fact]
     public void MenuPartsOpenTheirSavedSceneAndTheAircraftOpensOnceUnlocked()
     {
         StartAt("elrivex_Select");
