@@ -264,6 +264,8 @@ public class elrivex_Scene120 : MonoBehaviour
     /// </summary>
     IEnumerator ShowLetterAll()//每次完成形式后出字母
     {
+        // A finished drag ends input until the next stage's prompts enable it again.
+        b_input = false;
         if (i_bout < 6)
         {
             balls[i_bout - 3 - letterSpriteIndex * 4].SetActive(false);
@@ -457,8 +459,8 @@ public class elrivex_Scene120 : MonoBehaviour
             elrivexGameManager.getInstance().PlayMusic(AudioType.voice, RobotVoice[3]);
             yield return new WaitForSeconds(RobotVoice[3].length);
             operationtip.ShowOperationTip(balls[0].transform.position, OperationTip.TipState.tone1);
-            // Drag input is enabled only after the prompts end; UpdateView2 turns it off at the
-            // start of each drag stage.
+            // Drag input is enabled only after the prompts end; ShowLetterAll turns it off when a
+            // drag is done and UpdateView2 at the start of each drag stage.
             b_input = true;
         }
         else if (i_bout == 4)

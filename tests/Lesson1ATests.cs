@@ -127,6 +127,24 @@ public class Lesson1ATests : LessonTest
     }
 
     [Fact]
+    public void Scene120ASecondBallDraggedWhileTheFirstToneIsStillSoundingSkipsNoTone()
+    {
+        var s = Lay120();
+        var tip = s.operationtip.transform;
+        Assert.True(Host.RunUntil(() => tip.GetChild(0).gameObject.activeSelf, 30));
+        DragThrough(s.balls[0], s.balls[0].transform.parent.position + new Vector3(2.3f, 0));
+        // At once, while ā still sounds, the child drags the next ball along its line.
+        DragThrough(s.balls[1], s.balls[1].transform.parent.position + new Vector3(2.3f, 1.15f));
+
+        Assert.True(Host.RunUntil(() => tip.GetChild(1).gameObject.activeSelf, 5), "tone 2 not asked");
+        Host.Run(3);
+        Assert.False(tip.GetChild(2).gameObject.activeSelf, "tone 3 asked before tone 2 was dragged");
+        Assert.True(s.balls[1].activeSelf);
+        Assert.False(s.ShenDiao[1].activeSelf);
+        NoErrors();
+    }
+
+    [Fact]
     public void Scene120SkipIsOfferedOnceLevelLockIsSetAndLoadsScene131()
     {
         elrivexGameManager.getInstance().PermanentData.LevelLock[120] = true;
