@@ -43,6 +43,7 @@ public class elrivex_Scene132 : MonoBehaviour {
 
     private bool ismove;
     private Vector3 lastMousepos = Vector3.zero;
+    private Coroutine robotMove;
 
     private GameObject Cur_obj;
 
@@ -126,7 +127,7 @@ public class elrivex_Scene132 : MonoBehaviour {
                         }
                     }
                     StartCoroutine(View2Init());
-                }else if (curPen.GetPositionCount() == PathS[cur_name].Length && b_DrowLine) {
+                }else if (b_DrowLine && curPen.GetPositionCount() == PathS[cur_name].Length) {
                     b_DrowLine = false;
                     curPen.SetpenTextureState(false);
                     elrivexGameManager.getInstance().PlayMusic(AudioType.sound, Effect_logo, 1f, false);
@@ -182,7 +183,7 @@ public class elrivex_Scene132 : MonoBehaviour {
     IEnumerator Init() {
         dog.PlayAnimation(new DogState(D_Type.type_c, d_st.Walk_c, Direct.right));
         robot.PlayAnimation(Robot.r_st.Walk_c, Direct.right);
-        StartCoroutine(elrivexGameManager.getInstance().MoveToPositionOnLine(robot.gameObject, robotpos1, 3f, true));
+        robotMove = StartCoroutine(elrivexGameManager.getInstance().MoveToPositionOnLine(robot.gameObject, robotpos1, 3f, true));
         // Robot and dog walk together; only the dog's move is awaited, so both should take about
         // the same time.
         yield return elrivexGameManager.getInstance().MoveToPositionOnLine(dog.gameObject, dogpos1, 3f, true);
@@ -243,11 +244,12 @@ public class elrivex_Scene132 : MonoBehaviour {
         view2Anima.SetTrigger("ToOne");
         yield return new WaitForSeconds(view2Anima.GetCurrentAnimatorStateInfo(0).length);
         orderNum[curLeeterindex].SetActive(true);
-        // The first pick stops the intro voice and coroutine and snaps the characters into place,
-        // since the intro may still be running.
+        // The first pick stops the intro voice, coroutine and the robot's walk and snaps the
+        // characters into place, since the intro may still be running.
         if (b_first) {
             elrivexGameManager.getInstance().StopMusic(AudioType.voice);
             StopCoroutine("Init");
+            StopCoroutine(robotMove);
             b_first = false;
             SetDogPos();
         }
