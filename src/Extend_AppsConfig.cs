@@ -28,7 +28,7 @@ public class Extend_AppsConfig {
         Debug.Log("---------GetAppsConfig2---------");
         Debug.Log("xmlPath:" + xmlPrefabPath);
 
-        UnityWebRequest request = UnityWebRequest.Get(xmlPrefabPath);
+        using UnityWebRequest request = UnityWebRequest.Get(xmlPrefabPath);
 
         yield return request.Send();
 
@@ -38,11 +38,12 @@ public class Extend_AppsConfig {
         }
 
         // This still parses after a network error. Empty text makes the InnerXml assignment throw,
-        // which ends the coroutine with appsConfig non-null but without content.
-        appsConfig = new XmlDocument();
-        appsConfig.XmlResolver = null;
+        // which ends the coroutine with appsConfig still null, so a later call loads it again.
+        XmlDocument doc = new XmlDocument();
+        doc.XmlResolver = null;
         Debug.Log(request.downloadHandler.text);
-        appsConfig.InnerXml = request.downloadHandler.text;
+        doc.InnerXml = request.downloadHandler.text;
+        appsConfig = doc;
         Debug.Log("---------GetAppsConfig3---------");
 
     }

@@ -56,7 +56,7 @@ public class Extend_ScrollViewAppsItem : MonoBehaviour
         // Only the file name after the last '/' is used; icons are read from the local Icon folder
         // rather than the config's path.
         string iconName = app.icon.Substring(app.icon.LastIndexOf('/') + 1);
-        var request = UnityWebRequestTexture.GetTexture(Extend_AppsConfig.iconPrefabPath + "/" +  iconName);
+        using var request = UnityWebRequestTexture.GetTexture(Extend_AppsConfig.iconPrefabPath + "/" +  iconName);
 		Debug.Log("-----------" + request.url + "------------");
 		yield return request.Send();
 		// GetContent throws if the request failed, for example when the icon file is missing, so

@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
         public static Texture2D GetContent(UnityWebRequest www) => (www.downloadHandler as DownloadHandlerTexture)?.texture;
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : System.IDisposable
     {
         public string url { get; set; }
         public bool isNetworkError { get; private set; }
@@ -34,6 +34,8 @@ namespace UnityEngine.Networking
             else isNetworkError = true;
             return new AsyncOperation { ready = true, isDone = true };
         }
+
+        public void Dispose() { }
     }
 
     public static class UnityWebRequestTexture
