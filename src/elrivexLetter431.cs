@@ -29,12 +29,13 @@ public class ElrivexLetter431 : MonoBehaviour
 		CurPicRenderer.sprite = CurPicSprites [_index];
 		CurTextRenderer.sprite = CurTextSprites[_index];
 		// The first show enables the Animator, which starts its default state. Later shows replay
-		// it with the ToOne trigger.
+		// it with the ToOne trigger. A one-frame wait so that state is current before its length is read.
 		if (!CurAnima.enabled) {
 			CurAnima.enabled = true;
 		} else {
 			CurAnima.SetTrigger("ToOne");
 		}
+		yield return null;
 		yield return new WaitForSeconds (CurAnima.GetCurrentAnimatorStateInfo (0).length);
 		curAudioSource.clip = Clips[_index];
 		curAudioSource.Play ();
