@@ -17,8 +17,9 @@ public class ElrivexLetterTone412 : MonoBehaviour
 			CurTone.GetComponent<Animator> ().SetTrigger ("ToOne");
 		}
 		int index = 0;
-		// Plays every tone clip in order, waiting for each one. The sprite is swapped only from
-		// index 1, so the first tone keeps CurTone's current sprite.
+		// Plays every tone clip in order, waiting for each one. The first tone's sprite is set
+		// here, so a second run does not start on the last one; the loop swaps it from index 1.
+		CurTone.GetComponent<SpriteRenderer> ().sprite = toneSprites [0];
 		while (index < toneClips.Length) {
 			if (index > 0) {
 				CurTone.GetComponent<SpriteRenderer> ().sprite = toneSprites [index];
