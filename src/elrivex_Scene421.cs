@@ -165,9 +165,9 @@ public class elrivex_Scene421 : MonoBehaviour {
             gtmp.transform.SetParent(CreatPos[i]);
             MyExtension.SetLocalPositionXY(gtmp.transform, 0f, 0f);
             yield return new WaitForSeconds(0.1f);
-            // Input opens once the fifth bubble is placed, while the remaining ones are still
-            // spawning.
-            if (i == 4)
+            // Input opens in the step that places the last bubble, so a wrong tap's swap cannot
+            // move a bubble into a slot that is still to be filled.
+            if (i == CreatPos.Length - 2)
             {
                 b_input = true;
             }

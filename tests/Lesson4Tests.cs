@@ -62,6 +62,34 @@ public class Lesson4Tests : LessonTest
     [Fact]
     public void Scene421_PopTheBubblesOfEachLetterThenNextSavesAndGoesTo422()
     {
+        var s = Lay421();
+        foreach (var (letter, deco) in new[] { ("ao", s.GameObject_ao[0]), ("ou", s.GameObject_ou[0]), ("iu", s.GameObject_iu[0]) })
+        {
+            Assert.True(Host.RunUntil(() => s.CreatPos.All(p => p.childCount == 1), 10));
+            Assert.Equal("say_" + letter, Host.Sounds.Last(n => n.StartsWith("say_")));
+            var right = s.CreatPos.Select(p => p.GetChild(0).gameObject).Where(b => b.name.Contains(letter)).ToList();
+            Assert.InRange(right.Count, 3, 5);
+            foreach (var bubble in right) Host.Tap(bubble);
+            Assert.True(Host.RunUntil(() => !deco.activeSelf, 3));
+        }
+        Assert.True(Host.RunUntil(() => s.nextButton.gameObject.activeSelf, 10));
+        Host.Tap(s.nextButton.gameObject);
+        Reaches("elrivex_Scene422", 6);
+        Assert.True(Saved().LevelLock[421]);
+    }
+
+    [Fact]
+    public void Scene421_AWrongTapWhileTheLastBubblesSpawnLeavesOneBubbleInEachSlot()
+    {
+        var s = Lay421();
+        Assert.True(Host.RunUntil(() => s.CreatPos[5].childCount == 1, 10));
+        Host.Tap(s.CreatPos.Take(5).Select(p => p.GetChild(0).gameObject).First(b => !b.name.Contains("ao")));
+        Host.Run(0.5f);
+        Assert.All(s.CreatPos, p => Assert.Equal(1, p.childCount));
+    }
+
+    static elrivex_Scene421 Lay421()
+    {
         Host.LoadScene("elrivex_Scene421");
         elrivex_Scene421 s = null;
         Host.Lay(() =>
@@ -82,19 +110,7 @@ public class Lesson4Tests : LessonTest
             s.GameObject_iu = new[] { Obj("deco_iu") };
             Clips(s, 0.2f);
         });
-        foreach (var (letter, deco) in new[] { ("ao", s.GameObject_ao[0]), ("ou", s.GameObject_ou[0]), ("iu", s.GameObject_iu[0]) })
-        {
-            Assert.True(Host.RunUntil(() => s.CreatPos.All(p => p.childCount == 1), 10));
-            Assert.Equal("say_" + letter, Host.Sounds.Last(n => n.StartsWith("say_")));
-            var right = s.CreatPos.Select(p => p.GetChild(0).gameObject).Where(b => b.name.Contains(letter)).ToList();
-            Assert.InRange(right.Count, 3, 5);
-            foreach (var bubble in right) Host.Tap(bubble);
-            Assert.True(Host.RunUntil(() => !deco.activeSelf, 3));
-        }
-        Assert.True(Host.RunUntil(() => s.nextButton.gameObject.activeSelf, 10));
-        Host.Tap(s.nextButton.gameObject);
-        Reaches("elrivex_Scene422", 6);
-        Assert.True(Saved().LevelLock[421]);
+        return s;
     }
 
     [Fact]
@@ -132,6 +148,43 @@ public class Lesson4Tests : LessonTest
 
     [Fact]
     public void Scene423_TapEachStoneThenItsBubblesInToneOrderThenSavesAndGoesTo431()
+    {
+        var s = Lay423();
+        foreach (var stone in s.LetterStones)
+        {
+            Feed423(s, stone);
+            Assert.Equal(8, Host.Sounds.Count(n => n.StartsWith(stone.name))); // four hints, four answers
+        }
+        Reaches("elrivex_Scene431", 10);
+        Assert.True(Saved().LevelLock[423]);
+    }
+
+    [Fact]
+    public void Scene423_TappingAnotherStoneWhileTheFedOneFliesToTheDogLeavesItWhereItIs()
+    {
+        var s = Lay423();
+        Feed423(s, s.LetterStones[0]);
+        Assert.True(Host.RunUntil(() => !s.Mask.activeSelf, 3));
+        Host.Tap(s.LetterStones[1]);
+        Host.Run(2);
+        Assert.True(s.LetterStones[0].transform.parent == s.dog.transform);
+        Assert.True(s.LetterStones[1].transform.parent == null);
+        NoErrors();
+    }
+
+    /// <summary>Waits for the stone hint, taps the stone, then its four bubbles in tone order.</summary>
+    static void Feed423(elrivex_Scene423 s, GameObject stone)
+    {
+        Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 10));
+        Host.Tap(stone);
+        Assert.True(Host.RunUntil(() => s.BubblePoss.All(b => b.transform.childCount == 1), 3));
+        Host.Run(1.1f); // the four tone hints
+        for (int tone = 0; tone < 4; tone++)
+            Host.Tap(s.BubblePoss.Select(b => b.transform.GetChild(0).GetComponent<ElrivexLetter423>())
+                                 .Single(l => l.GetCurTone() == tone).gameObject);
+    }
+
+    static elrivex_Scene423 Lay423()
     {
         Host.LoadScene("elrivex_Scene423");
         elrivex_Scene423 s = null;
