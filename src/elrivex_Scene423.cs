@@ -79,6 +79,8 @@ public class elrivex_Scene423 : MonoBehaviour {
 	/// the child has started answering.
 	/// </summary>
 	private bool b_isBreak=false;
+	/// <summary> The running Error sequence; a new wrong tap stops it before starting its own. </summary>
+	private Coroutine errorRoutine;
 	/// <summary>
 	/// Cleared after the first stone is completed, so the hand pointer only guides the first round.
 	/// </summary>
@@ -214,7 +216,10 @@ public class elrivex_Scene423 : MonoBehaviour {
 								HandPoint.SetActive(false);
 								CurLetterIndex=0;
 								bClick=false;
-								StartCoroutine(Error(Cur_obj));
+								if(errorRoutine!=null){
+									StopCoroutine(errorRoutine);
+								}
+								errorRoutine=StartCoroutine(Error(Cur_obj));
 							}
 						}
 					}
@@ -401,6 +406,8 @@ public class elrivex_Scene423 : MonoBehaviour {
 	/// </summary>
 	/// <returns>The right.</returns>
 	private IEnumerator Right(){
+		// Input stays off until the stone is fed, so no other stone can take CurName meanwhile.
+		b_input=false;
 		yield return new WaitForSeconds(1.0f);
 		// The hand pointer is detached before the bubbles are destroyed so it is not destroyed
 		// with its parent letter.
@@ -454,6 +461,7 @@ public class elrivex_Scene423 : MonoBehaviour {
 			yield return new WaitForSeconds(1.0f);
 			dog.PlayAnimation(new DogState(D_Type.type_z, d_st.Stand_z, Direct.right));
 			SethintPoint();
+			b_input=true;
 		}
 		
 	}

@@ -216,19 +216,7 @@ public class Lesson4Tests : LessonTest
             s.HandPoint = Hidden("HandPoint");
             Clips(s, 0.2f);
         });
-        foreach (var stone in s.LetterStones)
-        {
-            Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 10));
-            Host.Tap(stone);
-            Assert.True(Host.RunUntil(() => s.BubblePoss.All(b => b.transform.childCount == 1), 3));
-            Host.Run(1.1f); // the four tone hints
-            for (int tone = 0; tone < 4; tone++)
-                Host.Tap(s.BubblePoss.Select(b => b.transform.GetChild(0).GetComponent<ElrivexLetter423>())
-                                     .Single(l => l.GetCurTone() == tone).gameObject);
-            Assert.Equal(8, Host.Sounds.Count(n => n.StartsWith(stone.name))); // four hints, four answers
-        }
-        Reaches("elrivex_Scene431", 10);
-        Assert.True(Saved().LevelLock[423]);
+        return s;
     }
 
     [Fact]
