@@ -39,6 +39,8 @@ public class elrivex_Scene441 : MonoBehaviour
     bool b_PlayVoiceUpdate=true;
 
     bool b_wait;
+    // Set by the first answer to a prompt, so taps while that answer is judged are not judged.
+    bool b_answered;
     
     public GameObject hintPoint;
 
@@ -82,9 +84,10 @@ public class elrivex_Scene441 : MonoBehaviour
         elrivexGameManager.getInstance().PlayParticle(clickparticle);
         elrivexGameManager.getInstance().PlayMusic(AudioType.sound, clickaudio);
         // The click effect and sound still play outside the answer window, but the answer is only
-        // judged while b_wait is set, after a prompt has finished.
-        if (!b_wait)
+        // judged while b_wait is set, after a prompt has finished, and once per prompt.
+        if (!b_wait || b_answered)
             return;
+        b_answered = true;
         if (clipName[clipIndex].Equals("zh"))
         {
             Button_zh.GetComponent<Image>().sprite = ZhSpriteRight;
@@ -101,8 +104,9 @@ public class elrivex_Scene441 : MonoBehaviour
     {
         elrivexGameManager.getInstance().PlayParticle(clickparticle);
         elrivexGameManager.getInstance().PlayMusic(AudioType.sound, clickaudio);
-        if (!b_wait)
+        if (!b_wait || b_answered)
             return;
+        b_answered = true;
         if (clipName[clipIndex].Equals("ch"))
         {
             Button_ch.GetComponent<Image>().sprite = ChSpriteRight;
@@ -120,8 +124,9 @@ public class elrivex_Scene441 : MonoBehaviour
 
         elrivexGameManager.getInstance().PlayParticle(clickparticle);
         elrivexGameManager.getInstance().PlayMusic(AudioType.sound, clickaudio);
-        if (!b_wait)
+        if (!b_wait || b_answered)
             return;
+        b_answered = true;
         if (clipName[clipIndex].Equals("sh"))
         {
             Button_sh.GetComponent<Image>().sprite = ShSpriteRight;
@@ -280,6 +285,7 @@ public class elrivex_Scene441 : MonoBehaviour
             elrivexGameManager.getInstance().PlayMusic(AudioType.voice, zh_ch_shClips[clipIndex]);
             yield return new WaitForSeconds(zh_ch_shClips[clipIndex].length);
             b_wait = true;
+            b_answered = false;
             // Each prompt gets a 5 s answer window; if no answer comes, the same clip plays again
             // because clipIndex has not changed.
             ftime = ftimeMax;

@@ -273,6 +273,37 @@ public class Lesson4Tests : LessonTest
     [Fact]
     public void Scene441_PressTheSaidInitialFiveTimesThenTheLeverSavesAndGoesTo442()
     {
+        var s = Lay441();
+        var answers = new[] { s.Button_zh, s.Button_sh, s.Button_zh, s.Button_ch, s.Button_sh };
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.True(Host.RunUntil(() => Host.Sounds.Contains("prompt" + i), 5));
+            Host.Run(0.25f);
+            Host.Tap(answers[i]);
+            Assert.True(Host.RunUntil(() => s.lights[i].activeSelf, 1));
+        }
+        Assert.True(s.hintPoint.activeSelf);
+        Host.Tap(s.ButtonLever);
+        Assert.True(s.ButtonLeverDown.activeSelf);
+        Reaches("elrivex_Scene442", 4);
+        Assert.True(Saved().LevelLock[441]);
+    }
+
+    [Fact]
+    public void Scene441_ADoubleTapOnTheRightAnswerCountsOnce()
+    {
+        var s = Lay441();
+        Assert.True(Host.RunUntil(() => Host.Sounds.Contains("prompt0"), 5));
+        Host.Run(0.25f);
+        Host.Tap(s.Button_zh);
+        Host.Tap(s.Button_zh);
+        Assert.True(Host.RunUntil(() => Host.Sounds.Contains("prompt1"), 2));
+        Assert.True(s.lights[0].activeSelf);
+        Assert.False(s.lights[1].activeSelf);
+    }
+
+    static elrivex_Scene441 Lay441()
+    {
         Host.LoadScene("elrivex_Scene441");
         elrivex_Scene441 s = null;
         Host.Lay(() =>
@@ -292,19 +323,7 @@ public class Lesson4Tests : LessonTest
             s.zh_ch_shClips = Enumerable.Range(0, 5).Select(i => Clip("prompt" + i, 0.2f)).ToArray();
             Clips(s, 0.2f);
         });
-        var answers = new[] { s.Button_zh, s.Button_sh, s.Button_zh, s.Button_ch, s.Button_sh };
-        for (int i = 0; i < 5; i++)
-        {
-            Assert.True(Host.RunUntil(() => Host.Sounds.Contains("prompt" + i), 5));
-            Host.Run(0.25f);
-            Host.Tap(answers[i]);
-            Assert.True(Host.RunUntil(() => s.lights[i].activeSelf, 1));
-        }
-        Assert.True(s.hintPoint.activeSelf);
-        Host.Tap(s.ButtonLever);
-        Assert.True(s.ButtonLeverDown.activeSelf);
-        Reaches("elrivex_Scene442", 4);
-        Assert.True(Saved().LevelLock[441]);
+        return s;
     }
 
     [Fact]
