@@ -104,19 +104,19 @@ public class Villain : MonoBehaviour
 		VillainArmature.animation.Play ("ce_walk",-1);
 		// Left of LeftPos, the character walks to LeftPos and then across to RightPos, and right
 		// of RightPos it does the mirror image. Between the two it keeps going the way it faces.
-		if (this.transform.position.x <= LeftPos.x) {
+		if (this.transform.localPosition.x <= LeftPos.x) {
 			SetFx (Direct.right);
 			yield return this.transform.MoveTo(LeftPos,speed,true);
 			SetFx (Direct.right);
 			yield return this.transform.MoveTo(RightPos,speed,true);
-		} else if (this.transform.position.x >= RightPos.x) {
+		} else if (this.transform.localPosition.x >= RightPos.x) {
 			SetFx (Direct.left);
 			yield return this.transform.MoveTo(RightPos,speed,true);
 			SetFx (Direct.left);
 			yield return this.transform.MoveTo(LeftPos,speed,true);
-		}else if(this.transform.position.x > LeftPos.x&&this.transform.position.x < RightPos.x){
-			if(this.transform.position.y != LeftPos.y){
-				yield return this.transform.MoveTo(new Vector3(this.transform.position.x,RightPos.y,0f),speed,true);
+		}else if(this.transform.localPosition.x > LeftPos.x&&this.transform.localPosition.x < RightPos.x){
+			if(this.transform.localPosition.y != LeftPos.y){
+				yield return this.transform.MoveTo(new Vector3(this.transform.localPosition.x,RightPos.y,0f),speed,true);
 			}
 			// Scale x of -1 means facing right, as set by SetFx. Any other scale moves nowhere
 			// here.
@@ -237,8 +237,8 @@ public class Villain : MonoBehaviour
 	{
 			// LeftPos.y serves as the floor. The fall is 7 units per second, and the landing sound
 			// plays on arrival.
-			while (this.transform.localPosition != new Vector3(this.transform.position.x,LeftPos.y,0f)) {
-				this.transform.localPosition = Vector3.MoveTowards(this.transform.localPosition,new Vector3(this.transform.position.x,LeftPos.y,0f),7f*Time.deltaTime);
+			while (this.transform.localPosition != new Vector3(this.transform.localPosition.x,LeftPos.y,0f)) {
+				this.transform.localPosition = Vector3.MoveTowards(this.transform.localPosition,new Vector3(this.transform.localPosition.x,LeftPos.y,0f),7f*Time.deltaTime);
 				yield return 0;
 			}
 			elrivexGameManager.getInstance().PlayMusic (AudioType.other,JumpDownAudio,1f,false);

@@ -116,6 +116,39 @@ public class Lesson4Tests : LessonTest
     [Fact]
     public void Scene422_HoldEachVillainThreeSecondsThenSavesAndGoesTo423()
     {
+        var s = Lay422();
+        Assert.True(Host.RunUntil(() => s.robotbullet.activeSelf, 10));
+        foreach (var villain in s.allVillains)
+        {
+            Host.Press(villain.transform.position);
+            Host.Run(3.1f);
+            Host.Release();
+            Assert.True(Host.RunUntil(() => villain.GetCurSt() == Villain.VillainState.frozen_stand
+                                          || villain.GetCurSt() == Villain.VillainState.ce_frozen_stand, 5));
+        }
+        Reaches("elrivex_Scene423", 10);
+        Assert.True(Saved().LevelLock[422]);
+    }
+
+    [Fact]
+    public void Scene422_AFrozenVillainUnderAnOffsetParentLandsOnItsFloor()
+    {
+        var s = Lay422(new Vector3(2, 0));
+        Assert.True(Host.RunUntil(() => s.robotbullet.activeSelf, 10));
+        var villain = s.allVillains[0];
+        Host.Press(villain.transform.position);
+        Host.Run(3.1f);
+        Host.Release();
+        Assert.True(Host.RunUntil(() => Host.Sounds.Contains("jumpDown"), 5));
+        float x = villain.transform.localPosition.x;
+        Host.Run(0.5f);
+        Assert.Equal(x, villain.transform.localPosition.x);
+        Assert.Equal(1f, villain.transform.localPosition.y);
+    }
+
+    /// <summary>The villains stand under one holder, which the editor may place off the origin.</summary>
+    static elrivex_Scene422 Lay422(Vector3 holder = default)
+    {
         Host.LoadScene("elrivex_Scene422");
         elrivex_Scene422 s = null;
         Host.Lay(() =>
@@ -130,20 +163,11 @@ public class Lesson4Tests : LessonTest
             s.timer = Hidden("timer");
             s.timerRenderer = s.timer.AddComponent<SpriteRenderer>();
             s.timerSprites = new[] { Sprite("3"), Sprite("2"), Sprite("1") };
-            s.allVillains = Enumerable.Range(0, 3).Select(MakeVillain).ToArray();
+            var villains = Obj("villains", null, holder);
+            s.allVillains = Enumerable.Range(0, 3).Select(i => MakeVillain(i, villains)).ToArray();
             Clips(s, 0.2f);
         });
-        Assert.True(Host.RunUntil(() => s.robotbullet.activeSelf, 10));
-        foreach (var villain in s.allVillains)
-        {
-            Host.Press(villain.transform.position);
-            Host.Run(3.1f);
-            Host.Release();
-            Assert.True(Host.RunUntil(() => villain.GetCurSt() == Villain.VillainState.frozen_stand
-                                          || villain.GetCurSt() == Villain.VillainState.ce_frozen_stand, 5));
-        }
-        Reaches("elrivex_Scene423", 10);
-        Assert.True(Saved().LevelLock[422]);
+        return s;
     }
 
     [Fact]
@@ -493,10 +517,10 @@ public class Lesson4Tests : LessonTest
         return tone;
     }
 
-    static Villain MakeVillain(int i)
+    static Villain MakeVillain(int i, GameObject holder)
     {
         float x = -5 + 5 * i;
-        var go = Target("villain" + i, null, new Vector3(x, 1));
+        var go = Target("villain" + i, holder, new Vector3(x, 1));
         Armature("villain_armature", go);
         var villain = go.AddComponent<Villain>();
         villain.LeftPos = new Vector2(x - 1, 1);
