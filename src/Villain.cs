@@ -188,7 +188,7 @@ public class Villain : MonoBehaviour
 		if (Random.Range(0,2) ==0) {
 			SetCurSt(VillainState.stand1);
 		}else{
-			SetCurSt(VillainState.stand1);
+			SetCurSt(VillainState.stand2);
 		}
 	}
 	IEnumerator CE_Stand_angry()
