@@ -324,10 +324,13 @@ public class elrivex_Scene361 : MonoBehaviour {
 
     IEnumerator IsError(GameObject gtmp)
     {
+        // Input waits for the punishment, so no other tap turns the gun at the same time.
+        b_input = false;
         yield return Gun.attack(gtmp.transform.position);
         yield return gtmp.GetComponent<Bacteria>().DuoBattack();
         StartCoroutine("ChangePos");
         gtmp.GetComponent<BoxCollider2D>().enabled = true;
+        b_input = true;
     }
 
 

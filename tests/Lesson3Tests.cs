@@ -281,8 +281,47 @@ public class Lesson3Tests : LessonTest
     [Fact]
     public void Scene361_TapTheGermWhoseSyllableIsPlayedThenTheBoatGoesToSelect()
     {
-        Host.LoadScene("elrivex_Scene361");
         elrivexGameManager.getInstance().PermanentData.LsceneName['3'] = "elrivex_Scene361"; // left here by Back
+        var s = Lay361();
+
+        for (int round = 0; round < 6; round++)
+        {
+            string heard = Heard(n => n.StartsWith("Bacteria_"));
+            var germs = Children(s.game.transform).Select(t => t.gameObject);
+            Assert.True(Host.RunUntil(() => germs.Count(g => s.BacterdestPoss.Any(d => d.position == g.transform.position)) == 4, 20));
+            Host.Tap(germs.Single(g => g.name == heard));
+        }
+        Assert.True(Host.RunUntil(() => s.Attackhint.activeSelf, 30));
+        Host.Tap("BacteriaBoat");
+        Reaches("elrivex_Select", 20);
+
+        var saved = Saved();
+        Assert.Equal("elrivex_Scene311", saved.LsceneName['3']);
+    }
+
+    [Fact]
+    public void Scene361_TheRightGermTappedWhileAWrongOneIsPunishedIsShotWhenTappedAgain()
+    {
+        var s = Lay361();
+        string heard = Heard(n => n.StartsWith("Bacteria_"));
+        var germs = Children(s.game.transform).Select(t => t.gameObject);
+        Assert.True(Host.RunUntil(() => germs.Count(g => s.BacterdestPoss.Any(d => d.position == g.transform.position)) == 4, 20));
+        var right = germs.Single(g => g.name == heard);
+        Host.Tap(germs.First(g => g != right));
+        Host.Run(0.1f);
+        Host.Tap(right); // while the gun still turns to the wrong one
+        Host.Run(3);
+        Host.Tap(right); // and again, once the wrong one has hopped back
+
+        Heard(n => n.StartsWith("Bacteria_")); // the second group is asked
+        NoErrors();
+    }
+
+    // ---- Scene 361 laid out: four germs a round come out of the boat ----
+
+    static elrivex_Scene361 Lay361()
+    {
+        Host.LoadScene("elrivex_Scene361");
         elrivex_Scene361 s = null;
         Host.Lay(() =>
         {
@@ -326,20 +365,7 @@ public class Lesson3Tests : LessonTest
             s.FireMagic = Hidden("fireMagic");
             Clips(s);
         });
-
-        for (int round = 0; round < 6; round++)
-        {
-            string heard = Heard(n => n.StartsWith("Bacteria_"));
-            var germs = Children(s.game.transform).Select(t => t.gameObject);
-            Assert.True(Host.RunUntil(() => germs.Count(g => s.BacterdestPoss.Any(d => d.position == g.transform.position)) == 4, 20));
-            Host.Tap(germs.Single(g => g.name == heard));
-        }
-        Assert.True(Host.RunUntil(() => s.Attackhint.activeSelf, 30));
-        Host.Tap("BacteriaBoat");
-        Reaches("elrivex_Select", 20);
-
-        var saved = Saved();
-        Assert.Equal("elrivex_Scene311", saved.LsceneName['3']);
+        return s;
     }
 
     // ---- Scene 331 laid out and played up to its box belt ----
