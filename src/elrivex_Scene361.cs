@@ -265,11 +265,13 @@ public class elrivex_Scene361 : MonoBehaviour {
 
     IEnumerator Init()
     {
-        StartCoroutine(CreatBacteria());
+        Coroutine creat = StartCoroutine(CreatBacteria());
         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, DogVoice28, 1, false);
         yield return new WaitForSeconds(DogVoice28.length);
         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, DogVoice29, 1, false);
         yield return new WaitForSeconds(DogVoice29.length);
+        // The first question waits for all four germs, as the later rounds do.
+        yield return creat;
         StartCoroutine(UpdateGunVoice());
     }
 

@@ -317,6 +317,20 @@ public class Lesson3Tests : LessonTest
         NoErrors();
     }
 
+    [Fact]
+    public void Scene361_TheFirstGermTappedAsSoonAsItsSyllableIsPlayedEndsTheRoundCleanly()
+    {
+        var s = Lay361();
+        string heard = Heard(n => n.StartsWith("Bacteria_"));
+        var germs = Children(s.game.transform).Select(t => t.gameObject);
+        Host.Tap(germs.Single(g => g.name == heard));
+
+        Heard(n => n.StartsWith("Bacteria_")); // the second group is asked
+        Assert.True(Host.RunUntil(() => germs.Count(g => s.BacterdestPoss.Any(d => d.position == g.transform.position)) == 4, 20));
+        Assert.Equal(4, germs.Count()); // and no germ of the first group is left behind
+        NoErrors();
+    }
+
     // ---- Scene 361 laid out: four germs a round come out of the boat ----
 
     static elrivex_Scene361 Lay361()
