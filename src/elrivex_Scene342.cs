@@ -346,17 +346,16 @@ public class elrivex_Scene342 : MonoBehaviour
     }
 
     /// <summary>
-    /// Counts the part before the flight so two parts released together still add up to 3.
+    /// Counts the part once it has landed, so parts released together open the left machine once.
     /// </summary>
     IEnumerator JumpTo(GameObject gtmp, Transform tf)
     {
-        gunComponentNum++;
-
         yield return MyExtension._ParabolicTo(gtmp.transform, tf.position, 0.5f, -20);
         // Parenting to the slot keeps the part in place after the slots move and lets them be
         // destroyed with it.
         gtmp.transform.SetParent(tf);
         gtmp.transform.SetLocalPositionXY(0, 0);
+        gunComponentNum++;
         if (gunComponentNum == 3)
         {
             HintPointLeft.SetActive(true);

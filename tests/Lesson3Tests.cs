@@ -215,49 +215,7 @@ public class Lesson3Tests : LessonTest
     [Fact]
     public void Scene342_GunPartsMachinesAndStonesOnTheGunThenGoesTo361()
     {
-        Host.LoadScene("elrivex_Scene342");
-        elrivex_Scene342 s = null;
-        GameObject[] guns = null;
-        Host.Lay(() =>
-        {
-            Camera();
-            s = Manager<elrivex_Scene342>();
-            People(s);
-            var slots = Enumerable.Range(1, 3).Select(i => Obj("gunpos" + i, null, new Vector3(-4 + 2 * i, 3, 0)).transform).ToArray();
-            (s.gunpos1, s.gunpos2, s.gunpos3) = (slots[0], slots[1], slots[2]);
-            guns = Enumerable.Range(1, 3).Select(i => Target("gun" + i, null, new Vector3(-7 + 2 * i, -0.5f, 0))).ToArray();
-            s.MachineLeft = Add<SpriteRenderer>("machineLeft", null, new Vector3(-7, 1, 0)).gameObject;
-            s.MachineRight = Add<SpriteRenderer>("machineRight", null, new Vector3(7, 1, 0)).gameObject;
-            s.effectLeft = Hidden("effectLeft");
-            s.effectRight = Hidden("effectRight");
-            s.HintPointLeft = Hidden("hintLeft");
-            s.HintPointRight = Hidden("hintRight");
-            s.thunderparticle1 = Add<ParticleSystem>("thunder").gameObject;
-            s.thunderparticle1.SetActive(false);
-            var prefabs = Hidden("prefabs");
-            // The pinyin the gun letters g k h make with the stones ai, ei/ui and ao at their tones.
-            var pinyin = new[] { "gai1", "gei3", "gao1", "kai1", "kui3", "kao4", "hai3", "hei1", "hao2" };
-            s.Gun = Add<ElrivexGunLetter>("Gun", null, new Vector3(0, 1.5f, 0));
-            s.Gun.LetterSprites = new[] { Sprite("g"), Sprite("k"), Sprite("h") };
-            s.Gun.gunLetter = R("gunLetter", s.Gun.gameObject);
-            s.Gun.gunLetterAll = Obj("gunLetterAll", s.Gun.gameObject).transform;
-            s.Gun.pyPrefabs = Pinyin(prefabs, pinyin);
-            s.Gun.gameObject.SetActive(false);
-            s.ScreenView = Add<ElrivexLetterScreenView>("screen", null, new Vector3(0, 4, 0));
-            s.ScreenView.creatpos = Obj("creatpos", s.ScreenView.gameObject).transform;
-            s.ScreenView.pyPrefabs = Pinyin(prefabs, pinyin);
-            s.ScreenView.gameObject.SetActive(false);
-            s.pyinStones = new[] { "ai", "ei", "ao" }.Select((n, i) =>
-            {
-                var stone = Target(n, Obj("stonePos" + i, null, new Vector3(-3 + 3 * i, -1.5f, 0)), new Vector3(0, -2, 0));
-                var l = stone.AddComponent<ElrivexLetter342>();
-                (l.ei, l.ui) = (Sprite("ei"), Sprite("ui"));
-                l.CurTone = R("tone", stone);
-                l.CurToneSprite = Sprites("tone", 4);
-                return l;
-            }).ToArray();
-            Clips(s);
-        });
+        var (s, guns) = Lay342();
 
         for (int i = 0; i < 3; i++)
             Host.Drag(guns[i], new[] { s.gunpos1, s.gunpos2, s.gunpos3 }[i].position);
@@ -276,6 +234,20 @@ public class Lesson3Tests : LessonTest
         Assert.Contains("hao2", Host.Sounds);
 
         Reached("elrivex_Scene361", 342);
+    }
+
+    [Fact]
+    public void Scene342_GunPartsTappedTogetherOpenTheLeftMachineForOnePressOnly()
+    {
+        var (s, guns) = Lay342();
+        foreach (var gun in guns) Host.Tap(gun); // all three fly to their slots at once
+        Assert.True(Host.RunUntil(() => s.HintPointLeft.activeSelf, 5));
+        Host.Tap("machineLeft");
+        Host.Tap("machineRight");
+        Host.Tap("machineLeft"); // pressed again
+
+        Assert.False(s.HintPointRight.activeSelf);
+        NoErrors();
     }
 
     [Fact]
@@ -329,6 +301,56 @@ public class Lesson3Tests : LessonTest
         Assert.True(Host.RunUntil(() => germs.Count(g => s.BacterdestPoss.Any(d => d.position == g.transform.position)) == 4, 20));
         Assert.Equal(4, germs.Count()); // and no germ of the first group is left behind
         NoErrors();
+    }
+
+    // ---- Scene 342 laid out: three gun parts (gun1..gun3) and the two machines ----
+
+    static (elrivex_Scene342, GameObject[]) Lay342()
+    {
+        Host.LoadScene("elrivex_Scene342");
+        elrivex_Scene342 s = null;
+        GameObject[] guns = null;
+        Host.Lay(() =>
+        {
+            Camera();
+            s = Manager<elrivex_Scene342>();
+            People(s);
+            var slots = Enumerable.Range(1, 3).Select(i => Obj("gunpos" + i, null, new Vector3(-4 + 2 * i, 3, 0)).transform).ToArray();
+            (s.gunpos1, s.gunpos2, s.gunpos3) = (slots[0], slots[1], slots[2]);
+            guns = Enumerable.Range(1, 3).Select(i => Target("gun" + i, null, new Vector3(-7 + 2 * i, -0.5f, 0))).ToArray();
+            s.MachineLeft = Add<SpriteRenderer>("machineLeft", null, new Vector3(-7, 1, 0)).gameObject;
+            s.MachineRight = Add<SpriteRenderer>("machineRight", null, new Vector3(7, 1, 0)).gameObject;
+            s.effectLeft = Hidden("effectLeft");
+            s.effectRight = Hidden("effectRight");
+            s.HintPointLeft = Hidden("hintLeft");
+            s.HintPointRight = Hidden("hintRight");
+            s.thunderparticle1 = Add<ParticleSystem>("thunder").gameObject;
+            s.thunderparticle1.SetActive(false);
+            var prefabs = Hidden("prefabs");
+            // The pinyin the gun letters g k h make with the stones ai, ei/ui and ao at their tones.
+            var pinyin = new[] { "gai1", "gei3", "gao1", "kai1", "kui3", "kao4", "hai3", "hei1", "hao2" };
+            s.Gun = Add<ElrivexGunLetter>("Gun", null, new Vector3(0, 1.5f, 0));
+            s.Gun.LetterSprites = new[] { Sprite("g"), Sprite("k"), Sprite("h") };
+            s.Gun.gunLetter = R("gunLetter", s.Gun.gameObject);
+            s.Gun.gunLetterAll = Obj("gunLetterAll", s.Gun.gameObject).transform;
+            s.Gun.pyPrefabs = Pinyin(prefabs, pinyin);
+            s.Gun.gameObject.SetActive(false);
+            s.ScreenView = Add<ElrivexLetterScreenView>("screen", null, new Vector3(0, 4, 0));
+            s.ScreenView.creatpos = Obj("creatpos", s.ScreenView.gameObject).transform;
+            s.ScreenView.pyPrefabs = Pinyin(prefabs, pinyin);
+            s.ScreenView.gameObject.SetActive(false);
+            s.pyinStones = new[] { "ai", "ei", "ao" }.Select((n, i) =>
+            {
+                var stone = Target(n, Obj("stonePos" + i, null, new Vector3(-3 + 3 * i, -1.5f, 0)), new Vector3(0, -2, 0));
+                var l = stone.AddComponent<ElrivexLetter342>();
+                (l.ei, l.ui) = (Sprite("ei"), Sprite("ui"));
+                l.CurTone = R("tone", stone);
+                l.CurToneSprite = Sprites("tone", 4);
+                return l;
+            }).ToArray();
+            Clips(s);
+        });
+        return (s, guns);
     }
 
     // ---- Scene 361 laid out: four germs a round come out of the boat ----
