@@ -111,8 +111,9 @@ public class elrivex_Scene331 : MonoBehaviour
                     Boxs[0].transform.localPosition = Boxs[0].target;
                     StartCoroutine("RunView2");
                 }
-                // b_Click is set only in RunView1, so boxes do not react during the letter part.
-                if (b_Click)
+                // b_Click is set only in RunView1, so boxes do not react during the letter part;
+                // while a pick is being handled (isright) other boxes do not react either.
+                if (b_Click && !isright)
                 {
                     if (MyExtension.GetLastIndexofStr(Cur_obj.name).Equals(rightName[RightBoxAudioIndex]))
                     {

@@ -213,6 +213,22 @@ public class Lesson3Tests : LessonTest
     }
 
     [Fact]
+    public void Scene331_AnotherBoxTappedWhileTheRightOneOpensIsIgnoredAndTheNextLetterIsAsked()
+    {
+        var s = Lay331();
+        ToBoxBelt(s);
+        Heard(n => n == "g");
+        var right = s.Boxs.Single(b => b.name == "box_g");
+        var wrong = s.Boxs.Single(b => b.name == "box_b");
+        Assert.True(Host.RunUntil(() => OnBelt(right) && OnBelt(wrong), 30));
+        Host.Tap(right.gameObject);
+        Host.Tap(wrong.gameObject); // while the right box flies out
+
+        Assert.Equal("k", Heard(n => n is "g" or "k" or "h"));
+        NoErrors();
+    }
+
+    [Fact]
     public void Scene342_GunPartsMachinesAndStonesOnTheGunThenGoesTo361()
     {
         var (s, guns) = Lay342();
