@@ -100,7 +100,6 @@ public class elrivex_Scene311 : MonoBehaviour{
     }
     IEnumerator Init()
     {
-        b_input = true;
         robot.PlayAnimation(Robot.r_st.Talk_z, Direct.right);
         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, RobotVoice1);
         yield return new WaitForSeconds(RobotVoice1.length);
@@ -112,6 +111,7 @@ public class elrivex_Scene311 : MonoBehaviour{
         }
         robot.PlayAnimation(Robot.r_st.ScreenLight, Direct.right);
         hintpoint.SetActive(true); 
+        b_input = true;
     }
     /// <summary>
     /// 第二个界面
@@ -120,8 +120,8 @@ public class elrivex_Scene311 : MonoBehaviour{
     IEnumerator View2Update()
     {
         viewAnimator1.SetTrigger("ToZero");
-        // Reads the length of the state playing right after the trigger, which may still be the
-        // state before "ToZero".
+        // Waits one frame so the "ToZero" state is current before its length is read.
+        yield return null;
         yield return new WaitForSeconds(viewAnimator1.GetCurrentAnimatorStateInfo(0).length);
         while (b_view2)
         {
