@@ -186,8 +186,8 @@ public class elrivex_Scene321 : MonoBehaviour
         elrivexGameManager.getInstance().PlayMusic(AudioType.other, roatAudio, 1, true);
         if (gtmp.name.Equals("ai"))
         {
-            // Rotations run in the background; the index goes up after each one so a letter's
-            // second correct answer aims at the next target.
+            // The index goes up after each rotation so a letter's second correct answer aims at
+            // the next target.
             CurCoroutine = StartCoroutine(LetterRoateTo(gtmp.transform, RoatVector_ai[i_ai].position, 3f));
             i_ai++;
         }
@@ -201,7 +201,8 @@ public class elrivex_Scene321 : MonoBehaviour
             CurCoroutine = StartCoroutine(LetterRoateTo(gtmp.transform, RoatVector_ui[i_ui].position, 3f));
             i_ui++;
         }
-        // The rotation sound is stopped right after the rotation starts, so it only plays briefly.
+        // The rotation sound plays until the letter has turned.
+        yield return CurCoroutine;
         elrivexGameManager.getInstance().StopMusic(AudioType.other);
         // The last prompt ends the loop by clearing b_win instead of moving the index past the
         // array.
