@@ -82,7 +82,7 @@ public class elrivex_Scene322 : MonoBehaviour
             }
             else if (Input.GetMouseButtonUp(0))
             {
-                if (Cur_obj != null)
+                if (Cur_obj != null && ismove)
                 {
                     Cur_obj.transform.SetLocalScaleXY(1f, 1f);
                     // Compares the squared distance, so dropping within 1 unit counts as reaching
@@ -231,6 +231,8 @@ public class elrivex_Scene322 : MonoBehaviour
     }
     IEnumerator UpdateRobotVoice()
     {
+        // No battery counts as right until this round's answer is chosen below.
+        rightName = string.Empty;
         // Picks three prefab indexes, so batteryCreatPoss needs at least three entries and
         // batteryPrefabs at least three prefabs.
         batteryCreatIndexs = elrivexGameManager.getInstance().GetRandoms(3, 0, batteryPrefabs.Length, false);
