@@ -335,6 +335,53 @@ public class ShooterTests : GameTest
         NoErrors();
     }
 
+    /// <summary>Where a diving fighter will cross the plane's lowest line, from its move over one frame.</summary>
+    static Vector3 Crossing(GameObject fighter)
+    {
+        Vector3 a = fighter.transform.position;
+        Host.Frame();
+        Vector3 b = fighter.transform.position;
+        return new Vector3(b.x + (b.x - a.x) * (b.y + 2.2f) / (a.y - b.y), -2.2f, 0);
+    }
+
+    [Fact]
+    public void AFighterThatRamsTheShieldLeavesTheRoundSoABombDoesNotPoolItTwice()
+    {
+        var scene = Scene444();
+        var plane = scene.fighterPlayer;
+        var drops = scene.enemyFight1.GetComponent<EnemyFighter1>();
+        Assert.True(Host.RunUntil(() => plane.GetComponent<PolygonCollider2D>().enabled, 5));
+        // Three shield items, as shot-down enemies drop them, fall onto the plane one after another.
+        for (int i = 0; i < 3; i++)
+        {
+            scene.GetPool().GameObjectPoolGetInfo(drops.protectItem).transform.position = plane.transform.position;
+            Host.Run(0.04f);
+        }
+
+        // The shielded plane waits where the next fighter, not yet hittable, will cross its line.
+        int spawned = scene.EnemyList.Count;
+        Assert.True(Host.RunUntil(() => scene.EnemyList.Count > spawned, 2));
+        var rammer = scene.EnemyList.Last();
+        var meet = Crossing(rammer);
+        Assert.True(Fly(plane, () => meet, () => (plane.transform.position - meet).magnitude < 0.01f, 2));
+        Assert.False(rammer.GetComponent<PolygonCollider2D>().enabled);
+        Assert.True(Host.RunUntil(() => !rammer.activeSelf, 6));
+        Assert.Equal(rammer.transform.position.x, meet.x, 0.6f);
+        Assert.Equal(1, plane.troughbar.bar.fillAmount);
+
+        // A bomb falls onto the plane and clears the fighters.
+        var bomb = scene.GetPool().GameObjectPoolGetInfo(drops.BoomItem);
+        bomb.transform.position = plane.transform.position;
+        Host.Frame();
+        Assert.Empty(scene.EnemyList);
+        Assert.True(Fly(plane, () => new Vector3(0, -2.2f, 0), () => Math.Abs(plane.transform.position.x) < 0.01f, 1));
+        // The bomb also takes the shots: after it, no fighter starts its dive hittable and no
+        // one bullet flies as two fighters' shots.
+        Assert.False(Host.RunUntil(() => scene.EnemyList.Any(e => e.transform.position.y > 3.5f && e.GetComponent<PolygonCollider2D>().enabled)
+            || scene.EnemyBulletList.Distinct().Count() < scene.EnemyBulletList.Count, 8));
+        NoErrors();
+    }
+
     [Fact]
     public void AgainReturnsEverythingToThePoolAndStartsANewRoundFromScoreZero()
     {

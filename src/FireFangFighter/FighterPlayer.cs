@@ -349,6 +349,7 @@ namespace FireFangFighter
                     {
                         Elrivex_Scene444.Instance.playParticle(this.bulletAirExplode, collision.GetComponent<BulletBase>().BulletHead.position);
                         Hp -= collision.GetComponent<BulletBase>().ATK;
+                        Elrivex_Scene444.Instance.EnemyBulletList.Remove(collision.gameObject);
                     }
 
 
@@ -408,13 +409,16 @@ namespace FireFangFighter
                         }
                     }
                     // A boss contact breaks the whole shield at once and is not pooled; any other
-                    // hit removes one charge and pools the object.
+                    // hit removes one charge and pools the object, after taking it off the scene's
+                    // lists so nothing pools it again.
                     if (collision.name.Contains("EnemyFighterBoss"))
                     {
                         iCoverNum = 0;
                     }
                     else
                     {
+                        Elrivex_Scene444.Instance.EnemyList.Remove(collision.gameObject);
+                        Elrivex_Scene444.Instance.EnemyBulletList.Remove(collision.gameObject);
                         Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);
                         iCoverNum--;
                     }
