@@ -464,8 +464,8 @@ namespace FireFangFighter
                 elrivexGameManager.getInstance().PlayMusic(AudioType.sound, GetItemClip, 1, false);
                 string _itemName = collision.GetComponent<ItemBullet>()._name;
                 // A fightBullet1 item raises that type's upgrade count; any other item name swaps
-                // the firing action to that type, and the name must be one of the six keys or the
-                // lookup throws.
+                // the firing action and its sound to that type, and the name must be one of the six
+                // keys or the lookup throws.
                 if (_itemName == "fightBullet1")
                 {
                     BulletItemNumsDictionary[_itemName]++;
@@ -473,6 +473,7 @@ namespace FireFangFighter
                 else
                 {
                     this.FireAction = this.BulletActionsDictionary[_itemName];
+                    this.CurBulletName = _itemName;
                 }
                 // Each bullet item restarts the 10-second countdown rather than adding to it.
                 ftime = ftimeMax;
@@ -529,6 +530,7 @@ namespace FireFangFighter
                     b_time = false;
                     BulletItemNumsDictionary["fightBullet1"] = 0;
                     this.FireAction = this.BulletActionsDictionary["fightBullet1"];
+                    this.CurBulletName = "fightBullet1";
                 }
             }
         }
