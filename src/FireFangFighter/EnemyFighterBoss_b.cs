@@ -188,14 +188,14 @@ namespace FireFangFighter
                     Elrivex_Scene444.Instance.playParticle(bulletAirExplode, collision.GetComponent<BulletBase>().BulletHead.position);
                     Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);
 
-                    // Exact float equality: these drops happen only if Hp lands exactly on 70% or
-                    // 40% of HpMax.
-                    if (Hp == HpMax * 0.7f)
+                    // Each drop comes once, on the hit that takes Hp down to or past 70% or 40% of
+                    // HpMax.
+                    if (Hp <= HpMax * 0.7f && Hp + collision.GetComponent<fightBulletMove>().ATK > HpMax * 0.7f)
                     {
                         GameObject tmp2 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(BulletItems[UnityEngine.Random.Range(0, BulletItems.Length)]);
                         tmp2.transform.position = transform.position;
                     }
-                    if (Hp == HpMax * 0.4f)
+                    if (Hp <= HpMax * 0.4f && Hp + collision.GetComponent<fightBulletMove>().ATK > HpMax * 0.4f)
                     {
                         GameObject tmp1 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(protectItem);
                         tmp1.transform.position = transform.position;
