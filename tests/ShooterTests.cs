@@ -304,6 +304,15 @@ public class ShooterTests : GameTest
         Assert.True(scene.MaskError.activeSelf);
         Assert.Equal("EnemyFighterBoss_s(Clone)", scene.EnemyBossList.Single().name);
 
+        // Flying into the boss costs health, but the boss stays to be fought.
+        var boss = scene.EnemyBossList.Single();
+        Assert.True(Fly(plane, () => Dodge(scene), () => boss.GetComponent<PolygonCollider2D>().enabled && boss.transform.position.x < -2.5f, 20));
+        Assert.True(Fly(plane, () => boss.transform.position, () => (plane.transform.position - boss.transform.position).magnitude < 1.2f, 5));
+        Host.Frame();
+        Assert.True(plane.Curfighter.activeSelf);
+        Assert.True(boss.activeSelf);
+        Assert.Equal(boss, scene.EnemyBossList.Single());
+
         LoseThePlane(scene);
         Assert.False(scene.MaskError.activeSelf);
         Assert.Equal(0, plane.troughbar.bar.fillAmount);

@@ -366,16 +366,22 @@ namespace FireFangFighter
                     }
 
                     // The colliding object is returned to the pool whether or not the player
-                    // survives.
+                    // survives; a boss is not, it stays in EnemyBossList to be fought.
                     if (Hp > 0)
                     {
-                        Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);
+                        if (collision.name.Contains("EnemyFighterBoss") == false)
+                        {
+                            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);
+                        }
                         this.troughbar.bloodUpdate(Hp / iHpMax);
                     }
                     else if (Hp <= 0)
                     {
                         Elrivex_Scene444.Instance.playParticle(FighterExplode, transform.position);
-                        Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);
+                        if (collision.name.Contains("EnemyFighterBoss") == false)
+                        {
+                            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);
+                        }
                         // Death stops play-time counting and shows the record screen; the collider
                         // is disabled so no further hits register.
                         Elrivex_Scene444.Instance.b_palyingTime = false;
