@@ -134,11 +134,12 @@ public class elrivex_Scene241 : MonoBehaviour
 	IEnumerator PlayVoice_dtnl()
 	{
 		// Each pass plays the prompt, then waits for IsRight or IsError to clear b_wait before
-		// repeating with the current index.
+		// repeating with the current index. b_wait is set before the prompt, so an answer that
+		// finishes while the prompt still plays is not lost.
 		while (b_win)
 		{
-			yield return IEdogTalk();
 			b_wait = true;
+			yield return IEdogTalk();
 			while (b_wait)
 			{
 				yield return null;

@@ -197,6 +197,17 @@ public class Lesson2Tests : LessonTest
         Assert.True(Saved().LevelLock[241]);
     }
 
+    [Fact]
+    public void Scene241_AWrongRobotTappedWhileThePromptStillPlaysIsFollowedByThePromptAgain()
+    {
+        Host.LoadScene("elrivex_Scene241");
+        elrivex_Scene241 s = null;
+        Host.Lay(() => { s = Lay241(); s.DogVoice29 = Clip("DogVoice29", 4); });
+        Assert.True(Hear("DogVoice29", 20));
+        Host.Tap(s.EnemyRobot.First(r => r.IsrightName == "n").gameObject);
+        Assert.True(Hear("DogVoice29", 15));
+    }
+
     // ---- Scene 242: drag the gun parts into place, then the stones whose letter is shown ----
 
     [Fact]
