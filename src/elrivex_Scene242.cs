@@ -133,6 +133,9 @@ public class elrivex_Scene242 : MonoBehaviour
 					// gun; otherwise it returns to its start.
 					if ( dis_tmp < 1f )
 					{
+						// Input stays off while the answer plays out, until the next prompt turns it
+						// back on, so a second stone cannot start a second answer.
+						b_input = false;
 						// The stone's answer letter is taken from the end of its name, so stones
 						// must be named with the vowel last.
 						if (cur_obj.name.GetLastIndexofStr().Equals(ShowLetterName[GunPyVoiceIndex]))
@@ -214,16 +217,14 @@ public class elrivex_Scene242 : MonoBehaviour
 		{
 			elrivexGameManager.getInstance().PlayMusic(AudioType.voice, GunPyVoice[GunPyVoiceIndex], 1f, false);
 			ShowLetter.sprite = ShowLetterSprite[GunPyVoiceIndex];
-			StartCoroutine(ShowLetter.SetColorAlphaTo(1.0f, 1.0f));
+			// The letter fades in fully before input is on, so a stone's fade-out cannot fight it.
+			yield return ShowLetter.SetColorAlphaTo(1.0f, 1.0f);
 			b_wait = true;
+			// Input is turned back on for each prompt, undoing the b_input = false set when the
+			// gun was completed or a stone was answered.
+			b_input = true;
 			while (b_wait)
 			{
-				// Input is turned back on each frame of the wait, undoing the b_input = false set
-				// when the gun was completed.
-				if (!b_input)
-				{
-					b_input = true;
-				}
 				yield return null;
 			}
 		}
@@ -284,6 +285,12 @@ public class elrivex_Scene242 : MonoBehaviour
 		StartCoroutine(gtmp.GetComponent<SpriteRenderer>().SetColorAlphaTo(1.0f, 1.0f));
 		elrivexGameManager.getInstance().PlayMusic(AudioType.other, errorAudio, 1f, false);
 		yield return new WaitForSeconds(errorAudio.length);
+		// The next prompt turns input on, so the stone is first back in full, out of reach of a
+		// second fade-out.
+		while (gtmp.GetComponent<SpriteRenderer>().color.a < 1f)
+		{
+			yield return null;
+		}
 		// Only the wait flag is cleared, so the same vowel is replayed and the index stays put.
 		b_wait = false;
 	}

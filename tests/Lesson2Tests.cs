@@ -224,6 +224,7 @@ public class Lesson2Tests : LessonTest
         {
             Assert.True(Hear("GunPyVoice" + k, 20));
             Assert.True(Host.RunUntil(() => s.ShowLetter.color.a >= 1, 2));
+            Host.Frame();
             Host.Drag(GameObject.Find("stone_" + s.ShowLetter.sprite.name), s.Gun.position, 0.2f);
         }
         Assert.True(Host.RunUntil(() => s.NextButton.gameObject.activeSelf, 20));
@@ -231,6 +232,30 @@ public class Lesson2Tests : LessonTest
         Assert.True(Saved().LevelLock[242]);
         Host.Tap(s.NextButton.gameObject);
         Reaches("elrivex_Scene243", 1);
+    }
+
+    [Fact]
+    public void Scene242_TheRightStoneTappedAgainWhileItIsCountedSkipsNoPrompt()
+    {
+        var s = Gun242();
+        Assert.True(Hear("GunPyVoice0", 20));
+        DropStone(s, "i");
+        Host.Tap(GameObject.Find("stone_i"));
+        Assert.True(Hear("GunPyVoice1", 20));
+        Host.Run(3);
+        Assert.DoesNotContain("GunPyVoice2", Host.Sounds);
+    }
+
+    [Fact]
+    public void Scene242_AStoneDroppedWhileTheLetterFadesInLetsTheNextDropCount()
+    {
+        var s = Gun242();
+        Assert.True(Hear("GunPyVoice0", 20));
+        DropStone(s, "i");
+        Assert.True(Hear("GunPyVoice1", 20));
+        Host.Drag(GameObject.Find("stone_u"), s.Gun.position, 0.2f);
+        DropStone(s, "u");
+        Assert.True(Hear("GunPyVoice2", 20));
     }
 
     // ---- Scene 243: tap the bubble whose syllable is said, five times; drag the missile ----
@@ -453,6 +478,26 @@ public class Lesson2Tests : LessonTest
         s.NextButton.gameObject.SetActive(false);
         Clips(s);
         return s;
+    }
+
+    /// <summary>Scene 242 with its gun built by dragging the four parts into place.</summary>
+    static elrivex_Scene242 Gun242()
+    {
+        Host.LoadScene("elrivex_Scene242");
+        elrivex_Scene242 s = null;
+        Host.Lay(() => s = Lay242());
+        Host.Run(1f);
+        foreach (var part in s.gunComponent)
+            Host.Drag(part, s.gunComponentPos.First(p => p.name == part.name).position, 0.2f);
+        return s;
+    }
+
+    /// <summary>Once the letter shows, drags the stone of the given vowel onto the gun.</summary>
+    static void DropStone(elrivex_Scene242 s, string vowel)
+    {
+        Assert.True(Host.RunUntil(() => s.ShowLetter.color.a >= 1, 2));
+        Host.Frame();
+        Host.Drag(GameObject.Find("stone_" + vowel), s.Gun.position, 0.2f);
     }
 
     static elrivex_Scene243 Lay243()
