@@ -21,11 +21,12 @@ public class GameObjectPool : Object
 	public GameObject Get(string _name, int _Creatpinyin_index, int tone_id)
 	{
 		GameObject returnPinyin = null;
-		// A pooled object stays in the dictionary after Get, so asking twice for the same name
-		// returns the same object.
+		// A pooled object leaves the dictionary on Get, so asking twice for the same name before
+		// it is Set back makes a second object instead of handing out the same one.
 		if (m_pool.ContainsKey(_name))
 		{
 			returnPinyin = m_pool[_name];
+			m_pool.Remove(_name);
 			returnPinyin.SetActive(true);
 		}
 		else

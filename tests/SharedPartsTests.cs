@@ -170,6 +170,7 @@ public class SharedPartsTests : GameTest
         Assert.False(a1.activeSelf);
         Assert.Same(a1, pool.Get("a1", 0, 1));
         Assert.True(a1.activeSelf);
+        Assert.NotSame(a1, pool.Get("a1", 0, 1));
         Assert.Equal("b2", pool.Get("b2", 1, 2).name);
 
         pool.Set(a1);
