@@ -461,14 +461,14 @@ public class elrivex_Scene222 : MonoBehaviour
     }
 
     /// <summary>
-    /// Ends a letter: hides the pen texture, clears all pens, then shows the next letter or, after
-    /// the third, returns to the claw view.
+    /// Ends a letter: hides every pen's texture, clears all pens, then shows the next letter or,
+    /// after the third, returns to the claw view.
     /// </summary>
     IEnumerator DrowLine()
     {
-        curPen.SetpenTextureState(false);
         for (int i = 0; i < Pens.Length; i++)
         {
+            Pens[i].SetpenTextureState(false);
             if (Pens[i].GetPositionCount() != 0)
                 Pens[i].ClearPositionCount();
         }

@@ -122,22 +122,7 @@ public class Lesson2Tests : LessonTest
     [Fact]
     public void Scene222_TracingThenTheClawDeliversThreeStonesThenTheRobotLoads231()
     {
-        Host.LoadScene("elrivex_Scene222");
-        elrivex_Scene222 s = null;
-        Host.Lay(() => s = Lay222());
-        Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 10));
-        Host.Tap("View1");
-        Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 10));
-        Host.Tap("Screenletter");
-        var paths = new[] { s.path_i, s.path_u, s.path_yu };
-        for (int k = 0; k < 3; k++)
-        {
-            Assert.True(Host.RunUntil(() => s.letters[k].orderNum.activeSelf, 5));
-            Trace(paths[k]);
-            Assert.True(Host.RunUntil(() => !s.letters[k].orderNum.activeSelf, 1));
-        }
-        Assert.True(Host.RunUntil(() => s.DragRote.activeSelf, 10));
-
+        var s = Claw222();
         var claw = s.ZhuaClip.transform;
         var stones = s.ZhuaClip.stonePos.ToList();
         foreach (var stone in stones.OrderByDescending(t => t.position.x))
@@ -366,6 +351,31 @@ public class Lesson2Tests : LessonTest
         s.path_yu = Path(view3, 21, 0.5f);
         view3.SetActive(false);
         Clips(s);
+        return s;
+    }
+
+    /// <summary>
+    /// Scene 222 played up to the claw: the screen opened and i u ü traced, with no pen left
+    /// showing once a letter is done.
+    /// </summary>
+    static elrivex_Scene222 Claw222()
+    {
+        Host.LoadScene("elrivex_Scene222");
+        elrivex_Scene222 s = null;
+        Host.Lay(() => s = Lay222());
+        Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 10));
+        Host.Tap("View1");
+        Assert.True(Host.RunUntil(() => s.hintpoint.activeSelf, 10));
+        Host.Tap("Screenletter");
+        var paths = new[] { s.path_i, s.path_u, s.path_yu };
+        for (int k = 0; k < 3; k++)
+        {
+            Assert.True(Host.RunUntil(() => s.letters[k].orderNum.activeSelf, 5));
+            Trace(paths[k]);
+            Assert.True(Host.RunUntil(() => !s.letters[k].orderNum.activeSelf, 1));
+            Assert.All(s.Pens, p => Assert.False(p.penTexture.activeSelf));
+        }
+        Assert.True(Host.RunUntil(() => s.DragRote.activeSelf, 10));
         return s;
     }
 
