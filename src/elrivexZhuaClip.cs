@@ -183,6 +183,7 @@ public class elrivexZhuaClip : MonoBehaviour {
         if (index == -1)
             return 0;
             
+        index = 0;
         float offx1 = GetOffX(this.transform.position.x, stonePos[index].position.x);
         for(int i = 1;i<stonePos.Count;i++)
         {

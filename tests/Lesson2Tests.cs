@@ -143,6 +143,26 @@ public class Lesson2Tests : LessonTest
         Assert.True(Saved().LevelLock[222]);
     }
 
+    [Fact]
+    public void Scene222_AfterAMissTheClawGrabsTheFirstStoneItIsOver()
+    {
+        var s = Claw222();
+        var claw = s.ZhuaClip.transform;
+        var first = s.ZhuaClip.stonePos[0];
+        // Far left, past the last stone: the claw comes up empty and goes back to the right.
+        Tilt(s.Joystack, -1);
+        Assert.True(Host.RunUntil(() => claw.position.x <= -3.1f, 10));
+        Host.Release();
+        Host.Tap("ViewButton");
+        Assert.True(Host.RunUntil(() => claw.position.x >= s.ZhuaClip.max_fx, 15));
+        Host.Run(0.1f);
+        Tilt(s.Joystack, -1);
+        Assert.True(Host.RunUntil(() => claw.position.x <= first.position.x, 10));
+        Host.Release();
+        Host.Tap("ViewButton");
+        Assert.True(Host.RunUntil(() => first.parent == s.dog.transform, 15));
+    }
+
     // ---- Scene 231: d t n l repeat-after-me, Next, the letter pairs, Next ----
 
     [Fact]
