@@ -67,15 +67,15 @@ public class elrivex_Joystack : MonoBehaviour {
 			}
 
 
-			// Exact float comparisons: the y angle must come out exactly 0 or 180, otherwise
-			// direction and speed keep their last values. At the 50 degree cap speed is 50 * 0.05
-			// = 2.5.
-			if (v3.y == 0f)
+			// The y angle comes out 0 for a tilt to the left and 180 to the right, give or take
+			// float noise, so it is compared within a degree; straight up or down (y about 90)
+			// keeps the last direction and speed. At the 50 degree cap speed is 50 * 0.05 = 2.5.
+			if (Mathf.Abs(v3.y) < 1f)
 			{
 				direct = Direct.left;
 				speed = v3.z * 0.05f;
 			}
-			else if(v3.y == 180)
+			else if(Mathf.Abs(v3.y - 180f) < 1f)
 			{
 				direct = Direct.right;
 				speed = v3.z * 0.05f;

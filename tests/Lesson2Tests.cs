@@ -163,6 +163,19 @@ public class Lesson2Tests : LessonTest
         Assert.True(Host.RunUntil(() => first.parent == s.dog.transform, 15));
     }
 
+    [Fact]
+    public void Scene222_TheStickTurnedFromLeftToUpRightTurnsTheClawRight()
+    {
+        var s = Claw222();
+        var claw = s.ZhuaClip.transform;
+        Tilt(s.Joystack, -1);
+        Host.Run(0.5f);
+        float x = claw.position.x;
+        Host.PointAt(s.Joystack.transform.position + new Vector3(2, 2, 0));
+        Host.Run(0.5f);
+        Assert.True(claw.position.x > x);
+    }
+
     // ---- Scene 231: d t n l repeat-after-me, Next, the letter pairs, Next ----
 
     [Fact]
@@ -641,10 +654,7 @@ public class Lesson2Tests : LessonTest
         Host.Tap(s.Letters.First(b => (b.transform.GetChild(0).name == letter) == right).gameObject);
     }
 
-    /// <summary>
-    /// Presses on the stick and moves the finger up and to one side until the stick reads a
-    /// direction: it takes one only when its angle comes out exactly level, then keeps it.
-    /// </summary>
+    /// <summary>Presses on the stick and moves the finger up and to one side until the stick reads a direction.</summary>
     static void Tilt(elrivex_Joystack stick, float side)
     {
         Vector3 at = stick.transform.position;
