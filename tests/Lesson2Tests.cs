@@ -231,12 +231,7 @@ public class Lesson2Tests : LessonTest
     [Fact]
     public void Scene242_GunPartsThenFiveStonesThenNextLoads243()
     {
-        Host.LoadScene("elrivex_Scene242");
-        elrivex_Scene242 s = null;
-        Host.Lay(() => s = Lay242());
-        Host.Run(1f);
-        foreach (var part in s.gunComponent)
-            Host.Drag(part, s.gunComponentPos.First(p => p.name == part.name).position, 0.2f);
+        var s = Gun242();
         Assert.All(s.gunComponent, p => Assert.Equal(p.name, p.transform.parent.name));
         for (int k = 0; k < 5; k++)
         {
