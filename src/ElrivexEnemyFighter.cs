@@ -42,10 +42,10 @@ public class ElrivexEnemyFighter : MonoBehaviour
 	{
 		CurAudioSource.clip = fireAudio;
 		CurAudioSource.Play ();
-		GameObject obj1 = Instantiate (Bullet)as GameObject;
-		obj1.transform.position = creatPos1.position;
-		GameObject obj2 = Instantiate (Bullet)as GameObject;
-		obj2.transform.position = creatPos2.position;
+		GameObject bullet1 = Instantiate (Bullet);
+		bullet1.transform.position = creatPos1.position;
+		GameObject bullet2 = Instantiate (Bullet);
+		bullet2.transform.position = creatPos2.position;
 		elrivex_Scene443.b_fire = true;
 	}
 	public IEnumerator EludeBullet()
