@@ -97,24 +97,24 @@ public class Bacteria : MonoBehaviour
     }
 
     //生成细菌喷出的颗粒
-    public void CreatBacteriaPy(GameObject _gtmp)
+    public void CreatBacteriaPy(GameObject _prefab)
     {
         // Every renderer down to grandchildren gets order 6; deeper children are left as they are,
         // and each of these levels must have a SpriteRenderer.
-        GameObject gt = Instantiate(_gtmp) as GameObject;
-        gt.transform.SetParent(CreatPyPos);
-        gt.transform.localPosition = Vector3.zero;
-        gt.transform.SetLocalScaleXY(1.0f,1.0f);
-        for (int i = 0; i < gt.transform.childCount; i++)
+        GameObject py = Instantiate(_prefab);
+        py.transform.SetParent(CreatPyPos);
+        py.transform.localPosition = Vector3.zero;
+        py.transform.SetLocalScaleXY(1.0f,1.0f);
+        for (int i = 0; i < py.transform.childCount; i++)
         {
-            Transform gt2 = gt.transform.GetChild(i);
-            for (int j = 0; j < gt2.childCount; j++)
+            Transform child = py.transform.GetChild(i);
+            for (int j = 0; j < child.childCount; j++)
             {
-                gt2.GetChild(j).GetComponent<SpriteRenderer>().sortingOrder = 6;
+                child.GetChild(j).GetComponent<SpriteRenderer>().sortingOrder = 6;
             }
-            gt2.GetComponent<SpriteRenderer>().sortingOrder = 6;
+            child.GetComponent<SpriteRenderer>().sortingOrder = 6;
         }
-        gt.GetComponent<SpriteRenderer>().sortingOrder = 6;
+        py.GetComponent<SpriteRenderer>().sortingOrder = 6;
     }
 
     //结束动画归位
