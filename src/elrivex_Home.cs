@@ -58,12 +58,12 @@ public class elrivex_Home : MonoBehaviour
             // two; each one moves to its parent's origin before the next spawns.
             for (int i = 0; i < 2; i++)
             {
-                GameObject gtmp = Instantiate(bacteriaPrefab);
-                gtmp.transform.position = CreatPos.position;
-                gtmp.transform.SetParent(Pos[i]);
-                gtmp.GetComponent<Animator>().enabled=true;
-                EnemyList.Add(gtmp);
-                yield return gtmp.transform.MoveTo(Vector3.zero, 4, true);
+                GameObject bacterium = Instantiate(bacteriaPrefab);
+                bacterium.transform.position = CreatPos.position;
+                bacterium.transform.SetParent(Pos[i]);
+                bacterium.GetComponent<Animator>().enabled=true;
+                EnemyList.Add(bacterium);
+                yield return bacterium.transform.MoveTo(Vector3.zero, 4, true);
             }
             // The next wave waits until every bacterium has been clicked and removed from the
             // list, plus two seconds.
@@ -136,10 +136,10 @@ public class elrivex_Home : MonoBehaviour
         }
     }
 
-    IEnumerator ClickBacteria(GameObject gtmp)
+    IEnumerator ClickBacteria(GameObject bacterium)
     {
-        yield return gtmp.GetComponent<Bacteria>().Die();
-        EnemyList.Remove(gtmp);
+        yield return bacterium.GetComponent<Bacteria>().Die();
+        EnemyList.Remove(bacterium);
     }
 
     IEnumerator ClickDog()
