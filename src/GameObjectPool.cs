@@ -31,7 +31,7 @@ public class GameObjectPool : Object
 		}
 		else
 		{
-			returnPinyin = (GameObject)Instantiate(m_pinyinPrefabs[_Creatpinyin_index]);
+			returnPinyin = Instantiate(m_pinyinPrefabs[_Creatpinyin_index]);
 			// The tone id is appended to the prefab name, so pooling is by prefab plus tone.
 			returnPinyin.name = m_pinyinPrefabs[_Creatpinyin_index].name + tone_id;
 		}
