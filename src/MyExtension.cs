@@ -431,8 +431,7 @@ public static class MyExtension
     private static Vector2 Getmouspos()
     {
         Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 moustPos = new Vector2(pos.x, pos.y);
-        return moustPos;
+        return new Vector2(pos.x, pos.y);
     }
 
     /// <summary>
@@ -474,8 +473,7 @@ public static class MyExtension
         // Past landing the offset is forced to 0, so the arc never dips below the line.
         if (p_TimeLine >= ParabolicTime(p_Velocity, p_Gravity))//当计时器时间大于垂直时间X落地时间的时候
             return 0;
-        float a = p_Velocity * p_TimeLine + 0.5f * p_Gravity * p_TimeLine * p_TimeLine;//根据距离=速度×时间+1/2*加速度×时间²,计算当前飞行物体垂直坐标增量
-        return a;
+        return p_Velocity * p_TimeLine + 0.5f * p_Gravity * p_TimeLine * p_TimeLine;//根据距离=速度×时间+1/2*加速度×时间²,计算当前飞行物体垂直坐标增量
     }
 
     /// <summary>

@@ -359,8 +359,7 @@ public class elrivexGameManager : MonoBehaviour
     public Vector2 Getmouspos()
     {
         Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 moustPos = new Vector2(pos.x, pos.y);
-        return moustPos;
+        return new Vector2(pos.x, pos.y);
     }
 
     /// <summary>

@@ -75,7 +75,6 @@ public class elrivex_RayCast : MonoBehaviour {
         // Depends on Camera.main, so a camera tagged MainCamera must exist in the scene whenever a
         // tap is checked.
         Vector3 pos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        Vector2 p = new Vector2(pos.x, pos.y);
-        return p;
+        return new Vector2(pos.x, pos.y);
     }
 }
