@@ -27,13 +27,13 @@ public class elrivexMicroPhone : MonoBehaviour
             {
 
                 int length = 128; //采样窗口
-                float[] array = new float[length];  //数据数组
+                float[] samples = new float[length];  //数据数组
                 int micPosition = Microphone.GetPosition(null) - (length + 1); //麦克风当前位置
-                cur_audio.clip.GetData(array, micPosition);  //用麦克风数据填充数据数组
+                cur_audio.clip.GetData(samples, micPosition);  //用麦克风数据填充数据数组
                 float levelMax = 0;   //采样值
                 for (int i = 0; i < length; ++i)
                 {
-                    float wavePeak = array[i];
+                    float wavePeak = samples[i];
                     if (levelMax < wavePeak)
                     {   //如果当前值大于最大值，将最大值赋为当前值
                         levelMax = wavePeak;
