@@ -10,14 +10,14 @@ public class elrivex_Energybar : MonoBehaviour
 
     public IEnumerator AddFillAmount(float _amount)
     {
-        float _tmp = bar.fillAmount;
+        float fill = bar.fillAmount;
         // Adds one frame's deltaTime each 0.1 s step, so the fill rises slowly and never shrinks,
         // even if _amount is below the current fill.
-        while (_tmp<=_amount)
+        while (fill<=_amount)
         {
-            bar.fillAmount = _tmp;
+            bar.fillAmount = fill;
             yield return new WaitForSeconds(0.1f);
-            _tmp += Time.deltaTime;
+            fill += Time.deltaTime;
         }
         // The effect shows only when the bar ends nearly full, from 0.98 to 1.0.
         if (bar.fillAmount>=0.98f&&bar.fillAmount<=1.0f)
