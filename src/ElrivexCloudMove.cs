@@ -16,7 +16,7 @@ public class ElrivexCloudMove : MonoBehaviour {
     private Vector3 end;
 
 
-    private Vector3 cur_pos = Vector3.zero;
+    private Vector3 toEnd = Vector3.zero;
     private float move_speed = 0.1f;
     // Use this for initialization
     void Start () {
@@ -35,10 +35,10 @@ public class ElrivexCloudMove : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         gameObject.transform.position = Vector3.MoveTowards(gameObject.transform.position, end, move_speed * Time.deltaTime);
-        cur_pos = gameObject.transform.position - end;
+        toEnd = gameObject.transform.position - end;
         // Resets within 1 unit of the end, since MoveTowards may not have arrived; each pass gets
         // a new speed from 0.1 to 0.3.
-        if (cur_pos.magnitude <= 1f)
+        if (toEnd.magnitude <= 1f)
         {
             move_speed = Random.Range(0.1f, 0.3f);
             gameObject.transform.position = star;
