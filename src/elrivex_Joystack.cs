@@ -51,34 +51,34 @@ public class elrivex_Joystack : MonoBehaviour {
 			transform.Rotate (new Vector3 (90f, 0, 0));
 
 			transform.Rotate (new Vector3 (0, 90f, 0));
-			Vector3 v3 = transform.rotation.eulerAngles;
-			Quaternion ro = transform.rotation;
+			Vector3 angles = transform.rotation.eulerAngles;
+			Quaternion rotation = transform.rotation;
 			//控制摇杆转动的角度
 
 			if (transform.rotation.eulerAngles.z > 50f) {
-				v3.z = 50f;
-				ro.eulerAngles = v3;
-				transform.rotation = ro;
+				angles.z = 50f;
+				rotation.eulerAngles = angles;
+				transform.rotation = rotation;
 			}
 			if (transform.rotation.eulerAngles.z < -50f) {
-				v3.z = -50f;
-				ro.eulerAngles = v3;
-				transform.rotation = ro;
+				angles.z = -50f;
+				rotation.eulerAngles = angles;
+				transform.rotation = rotation;
 			}
 
 
 			// The y angle comes out 0 for a tilt to the left and 180 to the right, give or take
 			// float noise, so it is compared within a degree; straight up or down (y about 90)
 			// keeps the last direction and speed. At the 50 degree cap speed is 50 * 0.05 = 2.5.
-			if (Mathf.Abs(v3.y) < 1f)
+			if (Mathf.Abs(angles.y) < 1f)
 			{
 				direct = Direct.left;
-				speed = v3.z * 0.05f;
+				speed = angles.z * 0.05f;
 			}
-			else if(Mathf.Abs(v3.y - 180f) < 1f)
+			else if(Mathf.Abs(angles.y - 180f) < 1f)
 			{
 				direct = Direct.right;
-				speed = v3.z * 0.05f;
+				speed = angles.z * 0.05f;
 			}
 		}
 	}
