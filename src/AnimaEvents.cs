@@ -68,17 +68,17 @@ public partial class AnimaEvents : MonoBehaviour {
     /// </summary>
     public void SetRobotAndDog(int _active)
     {
-        bool _b = false;
+        bool _visible = false;
         if (_active==0)
         {
-            _b = false;
+            _visible = false;
         }
         else if (_active == 1)
         {
-            _b = true;
+            _visible = true;
         }
-        manager.GetComponent<elrivex_Scene131>().robot.SetActive(_b);
-        manager.GetComponent<elrivex_Scene131>().dog.SetActive(_b);
+        manager.GetComponent<elrivex_Scene131>().robot.SetActive(_visible);
+        manager.GetComponent<elrivex_Scene131>().dog.SetActive(_visible);
     }
 
     #endregion
@@ -118,17 +118,17 @@ partial class AnimaEvents
 {
     public void SetRobotAndDog311(int _active)
     {
-        bool _b = false;
+        bool _visible = false;
         if (_active == 0)
         {
-            _b = false;
+            _visible = false;
         }
         else if (_active == 1)
         {
-            _b = true;
+            _visible = true;
         }
-        manager.GetComponent<elrivex_Scene311>().robot.SetActive(_b);
-        manager.GetComponent<elrivex_Scene311>().dog.SetActive(_b);
+        manager.GetComponent<elrivex_Scene311>().robot.SetActive(_visible);
+        manager.GetComponent<elrivex_Scene311>().dog.SetActive(_visible);
     }
 }
 #endregion
