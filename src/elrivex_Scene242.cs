@@ -95,16 +95,16 @@ public class elrivex_Scene242 : MonoBehaviour
 				if (cur_obj.name.Contains("gun"))
 				{
 					elrivexGameManager.getInstance().StopMusic(AudioType.voice);
-					float dis_tmp1 = elrivexGameManager.getInstance().
+					float slotDistance = elrivexGameManager.getInstance().
 						GetSqrMagnitude(gunComponentDictionary[cur_obj.name].position, cur_obj.transform.position);
 					// A local offset above 1 (squared) means the part was dragged away from its
 					// start, so a plain tap is ignored.
-					float dis_tmp2 = elrivexGameManager.getInstance().GetSqrMagnitude(cur_obj.transform.localPosition, Vector3.zero);
+					float dragDistance = elrivexGameManager.getInstance().GetSqrMagnitude(cur_obj.transform.localPosition, Vector3.zero);
 					
 					// The squared distance to the slot named like the part must be under 2; the
 					// part then snaps in and its collider is turned off so it cannot be grabbed
 					// again.
-					if (dis_tmp2 > 1f && dis_tmp1 < 2f)
+					if (dragDistance > 1f && slotDistance < 2f)
 					{
 						elrivexGameManager.getInstance().PlayMusic(AudioType.other, Effect_logo, 1f, false);
 						cur_obj.transform.SetParent(gunComponentDictionary[cur_obj.name]);
@@ -120,7 +120,7 @@ public class elrivex_Scene242 : MonoBehaviour
 							b_input = false;
 						}
 					}
-					else if (dis_tmp2 > 1f && dis_tmp1 > 2f)
+					else if (dragDistance > 1f && slotDistance > 2f)
 					{
 						cur_obj.transform.SetLocalPositionXY(0, 0);
 						elrivexGameManager.getInstance().PlayMusic(AudioType.other, errorAudio, 1f, false);
@@ -231,10 +231,10 @@ public class elrivex_Scene242 : MonoBehaviour
 
 	}
 
-	IEnumerator IsRight(GameObject gtmp)
+	IEnumerator IsRight(GameObject stone)
 	{
 		elrivexGameManager.getInstance().PlayMusic(AudioType.other, Effect_logo, 1f, false);
-		StartCoroutine(gtmp.GetComponent<SpriteRenderer>().SetColorAlphaTo(0.0f, 1.0f));
+		StartCoroutine(stone.GetComponent<SpriteRenderer>().SetColorAlphaTo(0.0f, 1.0f));
 		yield return StartCoroutine(ShowLetter.SetColorAlphaTo(0.0f, 1.0f));
 		StartCoroutine(ShowRightLetter[ShowRightLetterIndex].SetColorAlphaTo(1.0f, 1.0f));
 		// Each prompt owns two letter sprites, so ShowRightLetter needs 2 × 5 = 10 entries and the
@@ -248,8 +248,8 @@ public class elrivex_Scene242 : MonoBehaviour
 
 		StartCoroutine(ShowRightLetter[ShowRightLetterIndex].SetColorAlphaTo(0.0f, 1.0f));
 		StartCoroutine(ShowRightLetter[ShowRightLetterIndex + 1].SetColorAlphaTo(0.0f, 1.0f));
-		gtmp.transform.SetLocalPositionXY(0, 0);
-		StartCoroutine(gtmp.GetComponent<SpriteRenderer>().SetColorAlphaTo(1.0f, 1.0f));
+		stone.transform.SetLocalPositionXY(0, 0);
+		StartCoroutine(stone.GetComponent<SpriteRenderer>().SetColorAlphaTo(1.0f, 1.0f));
 		yield return null;
 		
 		// Index 4 is the fifth and last prompt; afterward the loop stops and the Next button
@@ -278,16 +278,16 @@ public class elrivex_Scene242 : MonoBehaviour
 			NextButton.gameObject.SetActive(true);
 		}
 	}
-	IEnumerator IsError(GameObject gtmp)
+	IEnumerator IsError(GameObject stone)
 	{
-		yield return gtmp.GetComponent<SpriteRenderer>().SetColorAlphaTo(0.0f, 1.0f);
-		gtmp.transform.SetLocalPositionXY(0, 0);
-		StartCoroutine(gtmp.GetComponent<SpriteRenderer>().SetColorAlphaTo(1.0f, 1.0f));
+		yield return stone.GetComponent<SpriteRenderer>().SetColorAlphaTo(0.0f, 1.0f);
+		stone.transform.SetLocalPositionXY(0, 0);
+		StartCoroutine(stone.GetComponent<SpriteRenderer>().SetColorAlphaTo(1.0f, 1.0f));
 		elrivexGameManager.getInstance().PlayMusic(AudioType.other, errorAudio, 1f, false);
 		yield return new WaitForSeconds(errorAudio.length);
 		// The next prompt turns input on, so the stone is first back in full, out of reach of a
 		// second fade-out.
-		while (gtmp.GetComponent<SpriteRenderer>().color.a < 1f)
+		while (stone.GetComponent<SpriteRenderer>().color.a < 1f)
 		{
 			yield return null;
 		}
