@@ -227,20 +227,20 @@ public class elrivex_Scene243 : MonoBehaviour
     /// <summary>
     /// 答对
     /// </summary>
-    /// <param name="gtmp">当期选中的图腾</param>
+    /// <param name="bubble">当期选中的图腾</param>
     /// <returns></returns>
-    private IEnumerator IsRight(GameObject gtmp)
+    private IEnumerator IsRight(GameObject bubble)
     {
         b_input = false;
         yield return null;
         //炮口转动
-        yield return MyExtension.RoateTo(Gun.transform, gtmp.transform.position, 10f);
+        yield return MyExtension.RoateTo(Gun.transform, bubble.transform.position, 10f);
 
         //射击
         LaserBullet.Fire();
-        elrivexGameManager.getInstance().PlayParticle(rightparticle, gtmp.transform);
+        elrivexGameManager.getInstance().PlayParticle(rightparticle, bubble.transform);
         elrivexGameManager.getInstance().PlayMusic(AudioType.sound, bombaudio);
-        yield return ClearBubble(gtmp);
+        yield return ClearBubble(bubble);
         // Life starts at 10 and drops 2 per correct answer: 8 after the first, 6 after the second,
         // 4, 2 and 0 after the fifth.
         missileLife -= 2;
@@ -297,14 +297,14 @@ public class elrivex_Scene243 : MonoBehaviour
     /// <summary>
     /// 答错
     /// </summary>
-    /// <param name="gtmp"></param>
+    /// <param name="bubble"></param>
     /// <returns></returns>
-    private IEnumerator IsError(GameObject gtmp)
+    private IEnumerator IsError(GameObject bubble)
     {
         b_input = false;
         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, DogVoice24);
         yield return new WaitForSeconds(DogVoice24.length);
-        yield return ClearBubble(gtmp);
+        yield return ClearBubble(bubble);
         StartCoroutine(AudioUpdate());
     }
     /// <summary>
@@ -333,13 +333,13 @@ public class elrivex_Scene243 : MonoBehaviour
             // The bubble's name is prefab name plus tone, which is how taps are matched against
             // _rightname.
             string _name = pinyinPrefabs[Creatpinyin_index[i]].name + _id;
-            GameObject gtmp = m_pool.Get(_name, Creatpinyin_index[i], _id);
-            gtmp.GetComponent<elrivexPyBubble>().SetToneID(_id);
+            GameObject bubble = m_pool.Get(_name, Creatpinyin_index[i], _id);
+            bubble.GetComponent<elrivexPyBubble>().SetToneID(_id);
 
             // Each position holds one bubble as child 0, which the answer reading and ClearBubble
             // both rely on.
-            gtmp.transform.parent = pinyinCreatPos[Creatpos_index[i]];
-            gtmp.transform.SetLocalPositionXY(0, 0);
+            bubble.transform.parent = pinyinCreatPos[Creatpos_index[i]];
+            bubble.transform.SetLocalPositionXY(0, 0);
             yield return new WaitForSeconds(0.04f);
         }
         yield return null;
@@ -349,14 +349,14 @@ public class elrivex_Scene243 : MonoBehaviour
     /// 清除气泡
     /// </summary>
     /// <returns></returns>
-    private IEnumerator ClearBubble(GameObject tmp)
+    private IEnumerator ClearBubble(GameObject bubble)
     {
         //清除选择的小球
         int index = -1;
         // The chosen bubble is released first with a pause, then the rest are cleared one by one.
         for (int i = 0; i < CreatNum; i++)
         {
-            if (pinyinCreatPos[Creatpos_index[i]].GetChild(0).name.Equals(tmp.name))
+            if (pinyinCreatPos[Creatpos_index[i]].GetChild(0).name.Equals(bubble.name))
             {
                 m_pool.Set(pinyinCreatPos[Creatpos_index[i]].GetChild(0).gameObject);
                 index = i;
