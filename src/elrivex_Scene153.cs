@@ -180,22 +180,22 @@ public class elrivex_Scene153 : MonoBehaviour
         b_input = true;
     }
 
-    private IEnumerator IsRight(GameObject gtmp)
+    private IEnumerator IsRight(GameObject syllable)
     {
         b_input = false;
         yield return null;
         // The null yield delays the turn by one frame before aiming the gun at the tapped
         // syllable.
-        yield return RoateTo(gun.transform, gtmp.transform, 10);
+        yield return RoateTo(gun.transform, syllable.transform, 10);
 
         LaserBullet.Fire();
         yield return new WaitForSeconds(0.5f);
 
-        elrivexGameManager.getInstance().PlayParticle(rightparticle, gtmp.transform);
+        elrivexGameManager.getInstance().PlayParticle(rightparticle, syllable.transform);
         elrivexGameManager.getInstance().PlayMusic(AudioType.sound, bombaudio, 1.0f, false);
         // The hit syllable goes back to the pool before Clear runs, so its slot has no child and
         // Clear skips it.
-        SetinfoPool(gtmp);
+        SetinfoPool(syllable);
         yield return new WaitForSeconds(0.5f);
 
         yield return Clear();
@@ -287,9 +287,9 @@ public class elrivex_Scene153 : MonoBehaviour
         Creatpinyin_index = elrivexGameManager.getInstance().GetRandoms(CreatNum, 0, pinyinPrefabs.Length, false);
         for(int i = 0; i < CreatNum; ++i)
         {
-            var gtmp = GetinfoPool(pinyinPrefabs[Creatpinyin_index[i]]);
-            gtmp.transform.SetParent(pinyinCreatPos[Creatpos_index[i]]);
-            gtmp.transform.SetLocalPositionXY(0, 0);
+            var syllable = GetinfoPool(pinyinPrefabs[Creatpinyin_index[i]]);
+            syllable.transform.SetParent(pinyinCreatPos[Creatpos_index[i]]);
+            syllable.transform.SetLocalPositionXY(0, 0);
             yield return new WaitForSeconds(0.04f);
         }
     }
@@ -333,13 +333,13 @@ public class elrivex_Scene153 : MonoBehaviour
         }
     }
 
-    private GameObject GetinfoPool(GameObject _obj)
+    private GameObject GetinfoPool(GameObject prefab)
     {
         GameObject _go = null;
         // A random tone from the prefab's list picks which variant is used, and the name encodes
         // it.
-        cur_ID = RandomCurID(_obj.GetComponent<elrivex_Pinyin>().toneIDList);  
-        var _name = _obj.name + cur_ID;
+        cur_ID = RandomCurID(prefab.GetComponent<elrivex_Pinyin>().toneIDList);  
+        var _name = prefab.name + cur_ID;
         if (m_pool.ContainsKey(_name))
         {
             _go = m_pool[_name];
@@ -349,7 +349,7 @@ public class elrivex_Scene153 : MonoBehaviour
         }
         else
         {
-            _go = Instantiate(_obj);
+            _go = Instantiate(prefab);
             _go.GetComponent<elrivex_Pinyin>().SetToneID(cur_ID);
             _go.GetComponent<elrivex_Pinyin>().SetCurName(_name);
         }
