@@ -20,11 +20,11 @@ public class elrivex_Scene231 : MonoBehaviour
     public GameObject[] letters;
     int cur_index = 0;
     /// <summary>
-    /// b_wait holds the loop at a pause; b_win keeps the loop running until Next is pressed at
+    /// b_wait holds the loop at a pause; b_playing keeps the loop running until Next is pressed at
     /// index 8.
     /// </summary>
     bool b_wait=true;
-    bool b_win=true;
+    bool b_playing=true;
 
     public elrivexMicroPhone m_microphone;
     GameObject cur_obj;
@@ -96,9 +96,9 @@ public class elrivex_Scene231 : MonoBehaviour
         }
         else if (cur_index == 8)
         {
-            // b_win is cleared so the loop ends instead of repeating index 8 while the next scene
+            // b_playing is cleared so the loop ends instead of repeating index 8 while the next scene
             // loads.
-            b_win = false;
+            b_playing = false;
             b_wait = false;
             buttonBack.RemoveListenerFun();
             if (elrivexGameManager.getInstance().PermanentData.LevelLock[231] == false)
@@ -140,7 +140,7 @@ public class elrivex_Scene231 : MonoBehaviour
 
     IEnumerator LetterUpdate_dtnl()
     {
-        while (b_win)
+        while (b_playing)
         {
             letters[cur_index].SetActive(true);
             if (cur_index <= 3)

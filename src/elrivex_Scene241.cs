@@ -34,7 +34,7 @@ public class elrivex_Scene241 : MonoBehaviour
 	public AudioClip rightAudio;
 	public AudioClip RobotVoice19, DogVoice28, DogVoice29;
 
-	bool b_win = true;
+	bool b_playing = true;
 	bool b_wait = true;
 	float EnemySpeed = 4f;
 
@@ -136,7 +136,7 @@ public class elrivex_Scene241 : MonoBehaviour
 		// Each pass plays the prompt, then waits for IsRight or IsError to clear b_wait before
 		// repeating with the current index. b_wait is set before the prompt, so an answer that
 		// finishes while the prompt still plays is not lost.
-		while (b_win)
+		while (b_playing)
 		{
 			b_wait = true;
 			yield return IEdogTalk();
@@ -216,7 +216,7 @@ public class elrivex_Scene241 : MonoBehaviour
 				elrivexGameManager.getInstance().SavePermanentData();
 			}
 			// The robots leave before the scene loads, and the prompt loop ends with the scene
-			// because b_win is never cleared.
+			// because b_playing is never cleared.
 			yield return EnemyRobotExit();
 			elrivexGameManager.getInstance().LoadScene("elrivex_Scene242");
 		}

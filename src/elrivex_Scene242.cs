@@ -41,7 +41,7 @@ public class elrivex_Scene242 : MonoBehaviour
 
 	Vector3 lastMousepos = Vector3.zero;
 	bool b_first = true;
-	bool b_win = true;
+	bool b_playing = true;
 	public elrivex_Energybar Energybar;
 	public Button NextButton;
 
@@ -213,7 +213,7 @@ public class elrivex_Scene242 : MonoBehaviour
 			ButtonVoice.AddListenerFun(VoicePlayer);
 			b_first = false;
 		}
-		while (b_win)
+		while (b_playing)
 		{
 			elrivexGameManager.getInstance().PlayMusic(AudioType.voice, GunPyVoice[GunPyVoiceIndex], 1f, false);
 			ShowLetter.sprite = ShowLetterSprite[GunPyVoiceIndex];
@@ -264,7 +264,7 @@ public class elrivex_Scene242 : MonoBehaviour
 		{
 			ButtonVoice.RemoveAllListenerFun();
 			b_wait = false;
-			b_win = false;
+			b_playing = false;
 			elrivexGameManager.getInstance().PlayMusic(AudioType.voice, DogVoice36, 1f, false);
 			yield return new WaitForSeconds(DogVoice36.length);
 			elrivexGameManager.getInstance().PlayMusic(AudioType.voice, RobotVoice20, 1f, false);
