@@ -187,15 +187,15 @@ public class elrivex_Scene241 : MonoBehaviour
 
 			// A random permutation of the robots split into two pairs that trade positions, e.g.
 			// order 2,0,3,1 swaps 2 with 0 and 3 with 1. Needs at least four robots.
-			int[] _index = elrivexGameManager.getInstance().GetRandoms(EnemyRobot.Length, 0, EnemyRobot.Length, false);
+			int[] order = elrivexGameManager.getInstance().GetRandoms(EnemyRobot.Length, 0, EnemyRobot.Length, false);
 			for (int i = 0, j = 0; i < 2; i++)
 			{
-				Vector3 curV1 = EnemyRobot[_index[j]].transform.position;
-				Vector3 curV2 = EnemyRobot[_index[j + 1]].transform.position;
+				Vector3 curV1 = EnemyRobot[order[j]].transform.position;
+				Vector3 curV2 = EnemyRobot[order[j + 1]].transform.position;
 				// The first robot of each pair runs unawaited while the second is awaited, so both
 				// arcs play together.
-				StartCoroutine(EnemyRobot[_index[j]].transform._ParabolicTo(curV2, 0.5f, -10f));
-				yield return EnemyRobot[_index[j + 1]].transform._ParabolicTo(curV1, 0.5f, -10f);
+				StartCoroutine(EnemyRobot[order[j]].transform._ParabolicTo(curV2, 0.5f, -10f));
+				yield return EnemyRobot[order[j + 1]].transform._ParabolicTo(curV1, 0.5f, -10f);
 				j += 2;
 			}
 
@@ -224,13 +224,13 @@ public class elrivex_Scene241 : MonoBehaviour
 	IEnumerator IsError(GameObject cur_go)
 	{
 		yield return cur_go.GetComponent<elrivexEnemyRobot>().playClickAnimation(false);
-		int[] _index = elrivexGameManager.getInstance().GetRandoms(EnemyRobot.Length, 0, EnemyRobot.Length, false);
+		int[] order = elrivexGameManager.getInstance().GetRandoms(EnemyRobot.Length, 0, EnemyRobot.Length, false);
 		for (int i = 0, j = 0; i < 2; i++)
 		{
-			Vector3 curV1 = EnemyRobot[_index[j]].transform.position;
-			Vector3 curV2 = EnemyRobot[_index[j + 1]].transform.position;
-			StartCoroutine(EnemyRobot[_index[j]].transform._ParabolicTo(curV2, 0.5f, -10f));
-			yield return EnemyRobot[_index[j + 1]].transform._ParabolicTo(curV1, 0.5f, -10f);
+			Vector3 curV1 = EnemyRobot[order[j]].transform.position;
+			Vector3 curV2 = EnemyRobot[order[j + 1]].transform.position;
+			StartCoroutine(EnemyRobot[order[j]].transform._ParabolicTo(curV2, 0.5f, -10f));
+			yield return EnemyRobot[order[j + 1]].transform._ParabolicTo(curV1, 0.5f, -10f);
 			j += 2;
 		}
 
