@@ -88,7 +88,7 @@ public class elrivex_Scene120 : MonoBehaviour
     /// True while ball3 is still on its first segment; becomes false once it passes balldestpos3 on
     /// x.
     /// </summary>
-    private bool b3 = true;
+    private bool b_ball3FirstSegment = true;
     void Start()
     {
         PathS.Add(0, path_a);
@@ -153,23 +153,23 @@ public class elrivex_Scene120 : MonoBehaviour
                     else if (Cur_obj.name == "ball3")//判断两段式
                     {
                         // Released before the corner: back to start and stay on the first segment.
-                        if (b3 && Cur_obj.transform.position.x < balldestpos3.position.x)
+                        if (b_ball3FirstSegment && Cur_obj.transform.position.x < balldestpos3.position.x)
                         {
                             Cur_obj.transform.localPosition = Vector3.zero;
-                            b3 = true;
+                            b_ball3FirstSegment = true;
                         }
-                        else if (!b3)
+                        else if (!b_ball3FirstSegment)
                         {
                             // Released on the second segment: finish if past the final target,
                             // otherwise restart from the first segment.
                             if (Cur_obj.transform.position.x >= balldestpos[i_bout - 3 - letterSpriteIndex * 4].position.x)
                             {
                                 StartCoroutine(ShowLetterAll());
-                                b3 = true;
+                                b_ball3FirstSegment = true;
                             }
                             else
                             {
-                                b3 = true;
+                                b_ball3FirstSegment = true;
                                 Cur_obj.transform.localPosition = Vector3.zero;
                             }
                         }
@@ -209,13 +209,13 @@ public class elrivex_Scene120 : MonoBehaviour
                 }
                 else if (Cur_obj.name == "ball3")//判断两段式
                 {
-                    if (b3)
+                    if (b_ball3FirstSegment)
                     {
                         // First segment of ball3 heads for the corner; the second runs from the
                         // corner to the final target.
                         usingdir = balldestpos3.localPosition - Vector3.zero;
                     }
-                    if (!b3)
+                    if (!b_ball3FirstSegment)
                     {
                         usingdir = balldestpos[i_bout - 3 - letterSpriteIndex * 4].localPosition - balldestpos3.localPosition;
                     }
@@ -236,13 +236,13 @@ public class elrivex_Scene120 : MonoBehaviour
                 }
                 if (Cur_obj.name == "ball3")
                 {
-                    if (b3)
+                    if (b_ball3FirstSegment)
                     {
                         // Crossing the corner switches ball3 to its second segment for the rest of
                         // the drag.
                         if (Cur_obj.transform.position.x >= balldestpos3.position.x)
                         {
-                            b3 = false;
+                            b_ball3FirstSegment = false;
                         }
                     }
                 }
