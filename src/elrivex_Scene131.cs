@@ -36,7 +36,7 @@ public class elrivex_Scene131 : MonoBehaviour {
     public AudioClip RobotVoice15;
     public AudioClip[] playerVoiceClip = new AudioClip[9];
     //"a",  "e", "o", "e", "o", "a", "e", "a", "o" 
-    private string[] playerVioiceClip = new string[]{"a","e","o","e","o","a","e","a","o"};
+    private string[] playerVoiceLetters = new string[]{"a","e","o","e","o","a","e","a","o"};
 
     public ParticleSystem clickparticle;
     public SpriteRenderer playerEffect;
@@ -97,7 +97,7 @@ public class elrivex_Scene131 : MonoBehaviour {
                         b_chioce = true;
                         // A wrong answer leaves cur_index unchanged, so the same sound is asked
                         // again.
-                        if (Cur_obj.GetComponent<elrivex_SceneKey>().GetCurLetter() == playerVioiceClip[cur_index]) {
+                        if (Cur_obj.GetComponent<elrivex_SceneKey>().GetCurLetter() == playerVoiceLetters[cur_index]) {
                             // The praise clip plays only when this correct answer follows two or
                             // more mistakes, and resets the mistake count.
                             if (ErrorNum >= 2) {
