@@ -216,15 +216,15 @@ public class elrivex_Scene132 : MonoBehaviour {
     /// stays as it was.
     /// </summary>
     private void ShowHintPoint() {
-        bool isface = false;
+        bool found = false;
         int i = 0;
         for (; i < LettersLenth; i++) {
             if (Letters[i].GetComponent<BoxCollider2D>() != null) {
-                isface = true;
+                found = true;
                 break;
             }
         }
-        if (isface) {
+        if (found) {
             hintpoint.transform.position = Letters[i].transform.position;
             hintpoint.SetActive(true);
         }
