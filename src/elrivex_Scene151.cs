@@ -471,18 +471,18 @@ public class elrivex_Scene151 : MonoBehaviour
     {
         int Length = bubbles.Length;
         for (int i = 0; i < Length - 1; i++) {
-            int[] a = elrivexGameManager.getInstance().GetRandoms(2, 0, Length, false);
-            Transform prePrefab = bubbles[a[0]].transform;
-            Transform newPrefab = bubbles[a[1]].transform;
-            Transform preChild = bubbles[a[0]].transform.GetChild(0);
-            Transform newChild = bubbles[a[1]].transform.GetChild(0);
+            int[] pair = elrivexGameManager.getInstance().GetRandoms(2, 0, Length, false);
+            Transform preBubble = bubbles[pair[0]].transform;
+            Transform newBubble = bubbles[pair[1]].transform;
+            Transform preChild = bubbles[pair[0]].transform.GetChild(0);
+            Transform newChild = bubbles[pair[1]].transform.GetChild(0);
 
             // Detaching both children first keeps each reparent from touching a transform that has
             // just been moved.
             preChild.parent = null;
             newChild.parent = null;
-            preChild.parent = newPrefab;
-            newChild.parent = prePrefab;
+            preChild.parent = newBubble;
+            newChild.parent = preBubble;
             preChild.SetLocalPositionXY(0f, 0f);
             newChild.SetLocalPositionXY(0f, 0f);
         }
@@ -494,14 +494,14 @@ public class elrivex_Scene151 : MonoBehaviour
     /// </summary>
     void OutStonesort()
     {
-        int[] a = elrivexGameManager.getInstance().GetRandoms(2, 0, stonePoss.Length, false);
-        Transform preChild = stonePoss[a[0]].GetChild(0);
-        Transform newChild = stonePoss[a[1]].GetChild(0);
+        int[] pair = elrivexGameManager.getInstance().GetRandoms(2, 0, stonePoss.Length, false);
+        Transform preChild = stonePoss[pair[0]].GetChild(0);
+        Transform newChild = stonePoss[pair[1]].GetChild(0);
 
         preChild.parent = null;
         newChild.parent = null;
-        preChild.parent = stonePoss[a[1]];
-        newChild.parent = stonePoss[a[0]];
+        preChild.parent = stonePoss[pair[1]];
+        newChild.parent = stonePoss[pair[0]];
         preChild.SetLocalPositionXY(0f, 0f);
         newChild.SetLocalPositionXY(0f, 0f);
     }
