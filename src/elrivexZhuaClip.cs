@@ -184,13 +184,13 @@ public class elrivexZhuaClip : MonoBehaviour {
             return 0;
             
         index = 0;
-        float offx1 = GetOffX(this.transform.position.x, stonePos[index].position.x);
+        float minOffx = GetOffX(this.transform.position.x, stonePos[index].position.x);
         for(int i = 1;i<stonePos.Count;i++)
         {
-            float offx2 = GetOffX(this.transform.position.x, stonePos[i].position.x);
-            if (offx1 > offx2)
+            float offx = GetOffX(this.transform.position.x, stonePos[i].position.x);
+            if (minOffx > offx)
             {
-                offx1 = offx2;
+                minOffx = offx;
                 index = i;
             }
         }
