@@ -20,7 +20,7 @@ public class elrivexEnemyRobot : MonoBehaviour {
     //闪开的位置
     public Vector2 SidestepPos = Vector2.zero;
 
-    private bool b_box = true;
+    private bool b_sidestep = true;
     private bool b_lock = true;
 
     private void Awake()
@@ -97,10 +97,10 @@ public class elrivexEnemyRobot : MonoBehaviour {
 
     void OnTriggerEnter2D(Collider2D collision)
     {
-        // The robot sidesteps only on the first trigger contact; b_box is never set back.
-        if(b_box)
+        // The robot sidesteps only on the first trigger contact; b_sidestep is never set back.
+        if(b_sidestep)
         {
-            b_box = false;
+            b_sidestep = false;
             StartCoroutine(Sidestep());
         }
     }
