@@ -76,8 +76,7 @@ public class elrivex_IParabolicTo : MonoBehaviour
 
         // Height above the straight line is v·t + g·t²/2; with v 2.5 and g -10 this peaks at
         // 0.3125 when t is 0.25.
-        float l_Height = p_Velocity * p_TimeLine + p_Gravity * 0.5f * p_TimeLine * p_TimeLine;
-        return l_Height;
+        return p_Velocity * p_TimeLine + p_Gravity * 0.5f * p_TimeLine * p_TimeLine;
     }
     /// <summary>
     /// 抛物时间
