@@ -36,7 +36,7 @@ namespace FireFangFighter
 
             // The skin is made once in Start, so a pooled fighter keeps the same look on every
             // reuse.
-            GameObject file = Instantiate<GameObject>(PyPrefabs[UnityEngine.Random.Range(0, PyPrefabs.Length)]) as GameObject;
+            GameObject file = Instantiate<GameObject>(PyPrefabs[UnityEngine.Random.Range(0, PyPrefabs.Length)]);
             file.transform.SetParent(creatpy);
             file.transform.SetLocalPositionXY(0, 0);
             file.transform.SetLocalScaleXY(1, 1);

@@ -119,7 +119,7 @@ namespace FireFangFighter
                 {
                     // New enemy instances are not renamed, so they carry Unity's clone suffix;
                     // only the Contains checks on return still match them.
-                    data = (GameObject)Instantiate(key);
+                    data = Instantiate(key);
                 }
                 else if (enemyFighter_pool1.Count > 0)
                 {
@@ -133,7 +133,7 @@ namespace FireFangFighter
             {
                 if (enemyFighter_pool2.Count == 0)
                 {
-                    data = (GameObject)Instantiate(key);
+                    data = Instantiate(key);
                 }
                 else if (enemyFighter_pool2.Count > 0)
                 {
@@ -148,7 +148,7 @@ namespace FireFangFighter
             {
                 if (enemyFighterBoss_pool_s.Count == 0)
                 {
-                    data = (GameObject)Instantiate(key);
+                    data = Instantiate(key);
                 }
                 else if (enemyFighterBoss_pool_s.Count > 0)
                 {
@@ -162,7 +162,7 @@ namespace FireFangFighter
             {
                 if (enemyFighterBoss_pool_b.Count == 0)
                 {
-                    data = (GameObject)Instantiate(key);
+                    data = Instantiate(key);
                 }
                 else if (enemyFighterBoss_pool_b.Count > 0)
                 {
@@ -178,7 +178,7 @@ namespace FireFangFighter
                 {
                     if (Item_pool[key.name].Count == 0)
                     {
-                        data = (GameObject)Instantiate(key);
+                        data = Instantiate(key);
                         data.ReName(key.name);
                     }
                     else if (Item_pool[key.name].Count > 0)
@@ -190,7 +190,7 @@ namespace FireFangFighter
                 }
                 else
                 {
-                    data = (GameObject)Instantiate(key);
+                    data = Instantiate(key);
                     data.ReName(key.name);
                 }
             }
@@ -202,7 +202,7 @@ namespace FireFangFighter
                 {
                     if (particle_pool[key.name].Count == 0)
                     {
-                        data = (GameObject)Instantiate(key);
+                        data = Instantiate(key);
                         data.ReName(key.name);
                     }
                     else if (particle_pool[key.name].Count > 0)
@@ -214,7 +214,7 @@ namespace FireFangFighter
                 }
                 else
                 {
-                    data = (GameObject)Instantiate(key);
+                    data = Instantiate(key);
                     data.ReName(key.name);
                 }
             }
@@ -228,7 +228,7 @@ namespace FireFangFighter
                 {
                     if (bullet_pool[key.name].Count == 0)
                     {
-                        data = (GameObject)Instantiate(key);
+                        data = Instantiate(key);
                         data.ReName(key.name);
 
                     }
@@ -242,7 +242,7 @@ namespace FireFangFighter
                 }
                 else
                 {
-                    data = (GameObject)Instantiate(key);
+                    data = Instantiate(key);
                     data.ReName(key.name);
                 }
             }
