@@ -89,29 +89,29 @@ namespace FireFangFighter
             {
                 if (b_enemyFight1)
                 {
-                    GameObject gtmp = null;
+                    GameObject enemy = null;
                     // Random.Range on ints excludes the upper bound, so one spawn in ten (the
                     // value 0 out of 0..9) is enemyFight2.
                     if (Random.Range(0, 10) == 0)
                     {
-                        gtmp = m_pool.GameObjectPoolGetInfo(enemyFight2);
-                        gtmp.GetComponent<EnemyFighter2>().Init();
+                        enemy = m_pool.GameObjectPoolGetInfo(enemyFight2);
+                        enemy.GetComponent<EnemyFighter2>().Init();
                     }
                     else
                     {
-                        gtmp = m_pool.GameObjectPoolGetInfo(enemyFight1);
-                        gtmp.GetComponent<EnemyFighter1>().Init();
+                        enemy = m_pool.GameObjectPoolGetInfo(enemyFight1);
+                        enemy.GetComponent<EnemyFighter1>().Init();
                     }
-                    EnemyList.Add(gtmp);
+                    EnemyList.Add(enemy);
                     yield return new WaitForSeconds(1);
                 }
                 else if (b_enemyFightBoss_s)
                 {
                     // The flag is cleared first so that each timeout spawns only one boss.
                     b_enemyFightBoss_s = false;
-                    GameObject gtmp = m_pool.GameObjectPoolGetInfo(enemyFightBoss_s);
-                    gtmp.GetComponent<EnemyFighterBoss_s>().init();
-                    EnemyBossList.Add(gtmp);
+                    GameObject enemy = m_pool.GameObjectPoolGetInfo(enemyFightBoss_s);
+                    enemy.GetComponent<EnemyFighterBoss_s>().init();
+                    EnemyBossList.Add(enemy);
                     StartCoroutine(PlayMaskError(3));
                     // While the boss fight lasts, one ordinary enemy spawns every 3 seconds until
                     // b_wait is cleared elsewhere.
@@ -120,15 +120,15 @@ namespace FireFangFighter
                     {
                         if (Random.Range(0, 10) == 0)
                         {
-                            gtmp = m_pool.GameObjectPoolGetInfo(enemyFight2);
-                            gtmp.GetComponent<EnemyFighter2>().Init();
+                            enemy = m_pool.GameObjectPoolGetInfo(enemyFight2);
+                            enemy.GetComponent<EnemyFighter2>().Init();
                         }
                         else
                         {
-                            gtmp = m_pool.GameObjectPoolGetInfo(enemyFight1);
-                            gtmp.GetComponent<EnemyFighter1>().Init();
+                            enemy = m_pool.GameObjectPoolGetInfo(enemyFight1);
+                            enemy.GetComponent<EnemyFighter1>().Init();
                         }
-                        EnemyList.Add(gtmp);
+                        EnemyList.Add(enemy);
                         yield return new WaitForSeconds(3);
                     }
                     smallBossNum++;
@@ -142,24 +142,24 @@ namespace FireFangFighter
                 else if (b_enemyFightBoss_b)
                 {
                     b_enemyFightBoss_b = false;
-                    GameObject gtmp = m_pool.GameObjectPoolGetInfo(enemyFightBoss_b);
-                    gtmp.GetComponent<EnemyFighterBoss_b>().init();
-                    EnemyBossList.Add(gtmp);
+                    GameObject enemy = m_pool.GameObjectPoolGetInfo(enemyFightBoss_b);
+                    enemy.GetComponent<EnemyFighterBoss_b>().init();
+                    EnemyBossList.Add(enemy);
                     StartCoroutine(PlayMaskError(3));
                     b_wait = true;
                     while (b_wait)
                     {
                         if (Random.Range(0, 10) == 0)
                         {
-                            gtmp = m_pool.GameObjectPoolGetInfo(enemyFight2);
-                            gtmp.GetComponent<EnemyFighter2>().Init();
+                            enemy = m_pool.GameObjectPoolGetInfo(enemyFight2);
+                            enemy.GetComponent<EnemyFighter2>().Init();
                         }
                         else
                         {
-                            gtmp = m_pool.GameObjectPoolGetInfo(enemyFight1);
-                            gtmp.GetComponent<EnemyFighter1>().Init();
+                            enemy = m_pool.GameObjectPoolGetInfo(enemyFight1);
+                            enemy.GetComponent<EnemyFighter1>().Init();
                         }
-                        EnemyList.Add(gtmp);
+                        EnemyList.Add(enemy);
                         yield return new WaitForSeconds(4);
                     }
                     // The count goes back to 0 so the next cycle starts again with small bosses.
@@ -230,9 +230,9 @@ namespace FireFangFighter
         /// </summary>
         public void playParticle(GameObject curparticle, Vector3 pos)
         {
-            GameObject player = m_pool.GameObjectPoolGetInfo(curparticle);
-            player.transform.position = pos;
-            player.GetComponent<ParticelBase>().play();
+            GameObject particle = m_pool.GameObjectPoolGetInfo(curparticle);
+            particle.transform.position = pos;
+            particle.GetComponent<ParticelBase>().play();
         }
         // 对象池
         public GameObjectPool GetPool()
@@ -258,11 +258,11 @@ namespace FireFangFighter
             {
                 // Every 5 seconds of game time, 1 or 2 stones are launched, because
                 // Random.Range(1, 3) on ints gives 1 or 2.
-                float f = 5;
-                while (f > 0)
+                float timeLeft = 5;
+                while (timeLeft > 0)
                 {
                     yield return null;
-                    f -= Time.deltaTime;
+                    timeLeft -= Time.deltaTime;
                 }
                 {
                     int[] index = elrivexGameManager.getInstance().GetRandoms(Random.Range(1, 3), 0, Stones.Length, false);
