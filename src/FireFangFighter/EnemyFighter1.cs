@@ -36,10 +36,10 @@ namespace FireFangFighter
 
             // The skin is made once in Start, so a pooled fighter keeps the same look on every
             // reuse.
-            GameObject file = Instantiate<GameObject>(PyPrefabs[UnityEngine.Random.Range(0, PyPrefabs.Length)]);
-            file.transform.SetParent(creatpy);
-            file.transform.SetLocalPositionXY(0, 0);
-            file.transform.SetLocalScaleXY(1, 1);
+            GameObject skin = Instantiate<GameObject>(PyPrefabs[UnityEngine.Random.Range(0, PyPrefabs.Length)]);
+            skin.transform.SetParent(creatpy);
+            skin.transform.SetLocalPositionXY(0, 0);
+            skin.transform.SetLocalScaleXY(1, 1);
         }
 
         /// <summary>
@@ -93,11 +93,11 @@ namespace FireFangFighter
 
         private void Onfire()
         {
-            GameObject tmp1 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet);
-            Elrivex_Scene444.Instance.EnemyBulletList.Add(tmp1);
-            tmp1.transform.SetLocalScaleXY(0.7f, 0.7f);
-            tmp1.transform.position = creatbullet.position;
-            tmp1.GetComponent<enemyBulletMove1>().Init();
+            GameObject shot = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet);
+            Elrivex_Scene444.Instance.EnemyBulletList.Add(shot);
+            shot.transform.SetLocalScaleXY(0.7f, 0.7f);
+            shot.transform.position = creatbullet.position;
+            shot.GetComponent<enemyBulletMove1>().Init();
         }
 
         private void OnTriggerEnter2D(Collider2D collision)
@@ -114,8 +114,8 @@ namespace FireFangFighter
                     //销毁当前物体同时生成奖励
                     if (UnityEngine.Random.Range(0, CreatItemProb) == 0)
                     {
-                        GameObject tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(CurItemList[UnityEngine.Random.Range(0, CurItemList.Count)]);
-                        tmp.transform.position = transform.position;
+                        GameObject item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(CurItemList[UnityEngine.Random.Range(0, CurItemList.Count)]);
+                        item.transform.position = transform.position;
                     }
                     // The hitting bullet goes back to the pool in both branches.
                     Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);

@@ -74,10 +74,10 @@ namespace FireFangFighter
 
         private void Onfire()
         {
-            GameObject tmp2 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet);
-            Elrivex_Scene444.Instance.EnemyBulletList.Add(tmp2);
-            tmp2.transform.position = creatbullet.position;
-            tmp2.GetComponent<enemyBulletMove2>().Init();
+            GameObject shot = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet);
+            Elrivex_Scene444.Instance.EnemyBulletList.Add(shot);
+            shot.transform.position = creatbullet.position;
+            shot.GetComponent<enemyBulletMove2>().Init();
         }
 
         private void OnTriggerEnter2D(Collider2D collision)
@@ -92,8 +92,8 @@ namespace FireFangFighter
                     //销毁当前物体同时生成奖励
                     if (UnityEngine.Random.Range(0, CreatItemProb) == 0)
                     {
-                        GameObject tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(CurItemList[UnityEngine.Random.Range(0, CurItemList.Count)]);
-                        tmp.transform.position = transform.position;
+                        GameObject item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(CurItemList[UnityEngine.Random.Range(0, CurItemList.Count)]);
+                        item.transform.position = transform.position;
                     }
                     // The player bullet is pooled whether or not the hit kills.
                     Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);

@@ -108,29 +108,29 @@ namespace FireFangFighter
                     StartCoroutine(trajectory[i].ShowTrajectory());
             }
             warAudioSource.Stop();
-            GameObject gtmp1 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet3);
-            gtmp1.transform.SetParent(pos1);
-            gtmp1.transform.SetLocalPositionXY(0, 0);
-            GameObject gtmp2 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet3);
-            gtmp2.transform.SetParent(pos2);
-            gtmp2.transform.SetLocalPositionXY(0, 0);
+            GameObject beam1 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet3);
+            beam1.transform.SetParent(pos1);
+            beam1.transform.SetLocalPositionXY(0, 0);
+            GameObject beam2 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet3);
+            beam2.transform.SetParent(pos2);
+            beam2.transform.SetLocalPositionXY(0, 0);
 
-            StartCoroutine(gtmp1.GetComponent<enemyBulletMove3>().attack());
+            StartCoroutine(beam1.GetComponent<enemyBulletMove3>().attack());
             // The two beams run in parallel; waiting on the second ends when both clips finish.
-            yield return gtmp2.GetComponent<enemyBulletMove3>().attack();
-            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(gtmp1);
-            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(gtmp2);
+            yield return beam2.GetComponent<enemyBulletMove3>().attack();
+            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(beam1);
+            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(beam2);
 
         }
 
         IEnumerator OnFire2()
         {
-            GameObject gtmp = null;
+            GameObject fanBullet = null;
             for (int i = 0; i < 4; i++)
             {
-                gtmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet4);
-                gtmp.transform.position = pos3.position;
-                gtmp.GetComponent<enemyBulletMove4>().Init(Angles[i]);
+                fanBullet = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet4);
+                fanBullet.transform.position = pos3.position;
+                fanBullet.GetComponent<enemyBulletMove4>().Init(Angles[i]);
             }
             yield return null;
 
@@ -151,18 +151,18 @@ namespace FireFangFighter
 
 
                     //销毁当前物体同时生成奖励
-                    GameObject tmp = null;
+                    GameObject item = null;
                     // CreatItemProb is 1, so Range(0,1) is always 0 and the drops are certain.
                     if (UnityEngine.Random.Range(0, CreatItemProb) == 0)
                     {
-                        tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(BulletItems[UnityEngine.Random.Range(0, BulletItems.Length)]);
-                        tmp.transform.position = transform.position;
+                        item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(BulletItems[UnityEngine.Random.Range(0, BulletItems.Length)]);
+                        item.transform.position = transform.position;
 
-                        tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(LifeItem);
-                        tmp.transform.position = transform.position;
+                        item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(LifeItem);
+                        item.transform.position = transform.position;
 
-                        tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(LifeItem);
-                        tmp.transform.position = transform.position;
+                        item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(LifeItem);
+                        item.transform.position = transform.position;
                     }
                     Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(collision.gameObject);
 
@@ -192,13 +192,13 @@ namespace FireFangFighter
                     // HpMax.
                     if (Hp <= HpMax * 0.7f && Hp + collision.GetComponent<fightBulletMove>().ATK > HpMax * 0.7f)
                     {
-                        GameObject tmp2 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(BulletItems[UnityEngine.Random.Range(0, BulletItems.Length)]);
-                        tmp2.transform.position = transform.position;
+                        GameObject item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(BulletItems[UnityEngine.Random.Range(0, BulletItems.Length)]);
+                        item.transform.position = transform.position;
                     }
                     if (Hp <= HpMax * 0.4f && Hp + collision.GetComponent<fightBulletMove>().ATK > HpMax * 0.4f)
                     {
-                        GameObject tmp1 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(protectItem);
-                        tmp1.transform.position = transform.position;
+                        GameObject item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(protectItem);
+                        item.transform.position = transform.position;
                     }
                 }
             }

@@ -90,12 +90,12 @@ namespace FireFangFighter
             // The warning sound plays only while the trajectory preview shows.
             yield return trajectory.ShowTrajectory();
             warAudioSource.Stop();
-            GameObject gtmp1 = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet);
-            gtmp1.transform.SetParent(pos1);
-            gtmp1.transform.SetLocalPositionXY(0, 0);
+            GameObject beam = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(bullet);
+            beam.transform.SetParent(pos1);
+            beam.transform.SetLocalPositionXY(0, 0);
             // The beam lasts one animation clip, then goes back to the pool.
-            yield return gtmp1.GetComponent<enemyBulletMove3>().attack();
-            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(gtmp1);
+            yield return beam.GetComponent<enemyBulletMove3>().attack();
+            Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(beam);
         }
 
 
@@ -113,23 +113,23 @@ namespace FireFangFighter
                     Elrivex_Scene444.Instance.CurScore += enemyScore;
 
                     //销毁当前物体同时生成奖励
-                    GameObject tmp = null;
+                    GameObject item = null;
                     // With CreatItemProb 1 the drop always happens: a bullet item plus an even
                     // split between a life and a shield item.
                     if (UnityEngine.Random.Range(0, CreatItemProb) == 0)
                     {
-                        tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(BulletItems[UnityEngine.Random.Range(0, BulletItems.Length)]);
-                        tmp.transform.position = transform.position;
+                        item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(BulletItems[UnityEngine.Random.Range(0, BulletItems.Length)]);
+                        item.transform.position = transform.position;
                         if (UnityEngine.Random.Range(0, 2) == 0)
                         {
-                            tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(LifeItem);
-                            tmp.transform.position = transform.position;
+                            item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(LifeItem);
+                            item.transform.position = transform.position;
 
                         }
                         else
                         {
-                            tmp = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(protectItem);
-                            tmp.transform.position = transform.position;
+                            item = Elrivex_Scene444.Instance.GetPool().GameObjectPoolGetInfo(protectItem);
+                            item.transform.position = transform.position;
 
                         }
                     }

@@ -39,9 +39,9 @@ namespace FireFangFighter
 			// Example: speedMax 3 with difficulty 6 gives 3 + 2 = 5 units per second.
 			speed = speedMax+Elrivex_Scene444.Instance.i_difficultyValue/3f;
 			transform.SetlocalEulerAnglesZ(0);
-			Vector3 tar = transform.position - Elrivex_Scene444.Instance.GetFighterPlayerPosition();
+			Vector3 awayFromPlayer = transform.position - Elrivex_Scene444.Instance.GetFighterPlayerPosition();
 			// Rotates so local down points toward the player, which Translate(down) follows.
-			transform.rotation = Quaternion.LookRotation(Vector3.forward,tar);
+			transform.rotation = Quaternion.LookRotation(Vector3.forward,awayFromPlayer);
 			ismove = true;
 		}
 		void OnTriggerEnter2D(Collider2D collision) 
