@@ -8,14 +8,14 @@ namespace FireFangFighter
     {
         public float deleteTime; //销毁时间
         private bool btime = false;
-        private float curtime;
+        private float deleteTimeMax;
         public ParticleSystem curparticle;
         public AudioSource curaudio;
         void Start()
         {
-            // curtime keeps the configured time so the countdown can be restored for the next
+            // deleteTimeMax keeps the configured time so the countdown can be restored for the next
             // play.
-            curtime = deleteTime;
+            deleteTimeMax = deleteTime;
             curparticle = GetComponent<ParticleSystem>();
             curaudio = GetComponent<AudioSource>();
         }
@@ -36,7 +36,7 @@ namespace FireFangFighter
                 if (deleteTime <= 0)
                 {
                     btime = false;
-                    deleteTime = curtime;
+                    deleteTime = deleteTimeMax;
                     Elrivex_Scene444.Instance.GetPool().GameObjectPoolSetInfo(gameObject);
                 }
             }
