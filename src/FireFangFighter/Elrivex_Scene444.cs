@@ -103,7 +103,7 @@ namespace FireFangFighter
                         enemy.GetComponent<EnemyFighter1>().Init();
                     }
                     EnemyList.Add(enemy);
-                    yield return new WaitForSeconds(1);
+                    yield return new WaitForSeconds(fcreatTimeMax);
                 }
                 else if (b_enemyFightBoss_s)
                 {

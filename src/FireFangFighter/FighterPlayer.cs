@@ -96,7 +96,7 @@ namespace FireFangFighter
         /// Hp is a float so BulletBase and FighterBase ATK values subtract directly; bar fill is Hp
         /// / iHpMax, e.g. 2 / 3 = 0.67.
         /// </summary>
-        private float Hp = 3;
+        private float Hp = fHpMax;
         private const float fHpMax = 3;
         private const float iHpMax = 3; //玩家生命总值
         /// <summary>
