@@ -66,12 +66,12 @@ public class ElrivexGunLetter : MonoBehaviour
 	{
 		gunLetter.gameObject.SetActive(false);
 		// _name must be a prefab name, or the lookup throws.
-		GameObject gtmp = Instantiate(pyPrefabDictionary[_name]);
-		gtmp.transform.SetParent(gunLetterAll);
-		gtmp.transform.SetLocalPositionXY(0,0);
-		gtmp.transform.SetlocalEulerAnglesZ(0);
+		GameObject pinyin = Instantiate(pyPrefabDictionary[_name]);
+		pinyin.transform.SetParent(gunLetterAll);
+		pinyin.transform.SetLocalPositionXY(0,0);
+		pinyin.transform.SetlocalEulerAnglesZ(0);
 		yield return new WaitForSeconds(2);
-		Destroy(gtmp);
+		Destroy(pinyin);
 		gunLetter.gameObject.SetActive(true);
 	}
 	void RandomLetterSpriteIndex()

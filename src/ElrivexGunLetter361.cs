@@ -36,31 +36,31 @@ public class ElrivexGunLetter361 : MonoBehaviour
 			transform.rotation = Quaternion.Slerp(transform.rotation,end,speed*Time.deltaTime);
 		}
 	}
-	public void CreatGunPy(GameObject _gtmp)
+	public void CreatGunPy(GameObject _prefab)
 	{
 		// Keeps at most one pinyin at CreatPyPos by replacing the existing one.
 		if(CreatPyPos.childCount == 1)
 		{
 			Destroy(CreatPyPos.GetChild(0).gameObject);
 		}
-		GameObject gtmp = Instantiate(_gtmp);
-		gtmp.ReName(_gtmp.name);
-		gtmp.transform.SetParent(CreatPyPos);
-		gtmp.transform.localPosition = Vector3.zero;
-		gtmp.transform.SetLocalScaleXY(0.8f,0.8f);
-		gtmp.transform.SetlocalEulerAnglesZ(0);
+		GameObject pinyin = Instantiate(_prefab);
+		pinyin.ReName(_prefab.name);
+		pinyin.transform.SetParent(CreatPyPos);
+		pinyin.transform.localPosition = Vector3.zero;
+		pinyin.transform.SetLocalScaleXY(0.8f,0.8f);
+		pinyin.transform.SetlocalEulerAnglesZ(0);
 		// Goes two levels deep; each child and grandchild needs a SpriteRenderer.
-		for(int j =0;j<gtmp.transform.childCount;j++)
+		for(int j =0;j<pinyin.transform.childCount;j++)
 		{
-			Transform child = gtmp.transform.GetChild(j);
+			Transform child = pinyin.transform.GetChild(j);
 			for(int i = 0;i<child.childCount;i++)
 			{
 				child.GetChild(i).GetComponent<SpriteRenderer>().sortingOrder = 8;
 			}
 			child.GetComponent<SpriteRenderer>().sortingOrder = 8;
 		}
-		gtmp.GetComponent<SpriteRenderer>().sortingOrder = 8;
-		gtmp.GetComponent<AudioSource>().Play();
+		pinyin.GetComponent<SpriteRenderer>().sortingOrder = 8;
+		pinyin.GetComponent<AudioSource>().Play();
 	}
 	public IEnumerator attack(Vector3 pos)
 	{

@@ -26,11 +26,11 @@ public class ElrivexLetterScreenView : MonoBehaviour
 			Destroy(creatpos.GetChild(0).gameObject);
 		}
 		// _name must be a prefab name, or the lookup throws.
-		GameObject gtmp = Instantiate(pyPrefabDictionary[_name]);
-		gtmp.transform.SetParent(creatpos);
-		gtmp.transform.SetLocalPositionXY(0,0);
-		gtmp.GetComponent<AudioSource>().Play();
-		yield return new WaitForSeconds(gtmp.GetComponent<AudioSource>().clip.length);
+		GameObject pinyin = Instantiate(pyPrefabDictionary[_name]);
+		pinyin.transform.SetParent(creatpos);
+		pinyin.transform.SetLocalPositionXY(0,0);
+		pinyin.GetComponent<AudioSource>().Play();
+		yield return new WaitForSeconds(pinyin.GetComponent<AudioSource>().clip.length);
 	}
 	public void DestroyCurPy()
 	{
