@@ -30,16 +30,16 @@ public class ElrivexLetter342 : MonoBehaviour
 		ElrivexGunLetterName = ElrivexGunLetter._instance.GetElrivexGunLetterName()+name+_tone.ToString();
 		LetterScreenViewName = ElrivexGunLetter._instance.GetLetterScreenViewName()+name+_tone.ToString();
 	}
-	public void SetCurLetterSprite(int num)
+	public void SetCurLetterSprite(int letterIndex)
 	{
 		// 0 and 2 give "ei", 1 gives "ui"; any other value changes nothing.
-		if(num==0||num==2)
+		if(letterIndex==0||letterIndex==2)
 		{
 			CurLetter.sprite = ei;
 			CurTone.transform.SetLocalPositionX(-0.15f);
 			this.ReName("ei");
 		}
-		else if(num==1)
+		else if(letterIndex==1)
 		{
 			CurLetter.sprite = ui;
 			CurTone.transform.SetLocalPositionX(0.22f);
