@@ -20,7 +20,7 @@ public class elrivexLoopMoveSelf : MonoBehaviour
     /// </summary>
     public float direction;//0 上下移动 1左右移动
     private Vector2 destPose;//目标
-    private Vector2 vector;//偏移量
+    private Vector2 offset;//偏移量
     // Use this for initialization
     void Start ()
     {
@@ -37,13 +37,13 @@ public class elrivexLoopMoveSelf : MonoBehaviour
         //根据方向设置初始位置
         if (direction == 0)
         {
-            vector = new Vector2(0, range);
+            offset = new Vector2(0, range);
         }
         else if(direction == 1)
         {
-            vector = new Vector2(range, 0);
+            offset = new Vector2(range, 0);
         }
-        destPose = (Vector2)transform.localPosition + vector;
+        destPose = (Vector2)transform.localPosition + offset;
     }
 	
 	// Update is called once per frame
@@ -53,8 +53,8 @@ public class elrivexLoopMoveSelf : MonoBehaviour
         // sends the object back to the opposite end.
         if ((Vector2)transform.localPosition == destPose)//循环执行边界检测
         {
-            vector = -vector;//相反方向继续移动
-            destPose += vector;
+            offset = -offset;//相反方向继续移动
+            destPose += offset;
         }
         //一直移动
         gameObject.transform.localPosition = Vector2.MoveTowards(transform.localPosition, destPose, moveSpeed * Time.deltaTime);
