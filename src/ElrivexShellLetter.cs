@@ -13,7 +13,7 @@ public class ElrivexShellLetter : MonoBehaviour
 	/// <summary>
 	/// Round order of the six letter pairs. m_index, set from outside, picks the current round.
 	/// </summary>
-	int[] M_index = new int[6] ;
+	int[] pairOrder = new int[6] ;
 	AudioSource CurAudioSource;
 	public AudioClip[] Clips1;
 	public AudioClip[] Clips2;
@@ -27,12 +27,12 @@ public class ElrivexShellLetter : MonoBehaviour
 		CurAudioSource = GetComponent<AudioSource> ();
 		// Entries of the GetRandoms(6, 0, 6, false) result index the sprite, clip and name arrays,
 		// so each of those needs six entries.
-		M_index = elrivexGameManager.getInstance().GetRandoms(M_index.Length,0,M_index.Length,false);
+		pairOrder = elrivexGameManager.getInstance().GetRandoms(pairOrder.Length,0,pairOrder.Length,false);
 	}
 	public IEnumerator ShowLetter_l()
 	{
-		letter_l.sprite = letter_lSprites [M_index [m_index]];
-		letter_r.sprite = letter_rSprites [M_index [m_index]];
+		letter_l.sprite = letter_lSprites [pairOrder [m_index]];
+		letter_r.sprite = letter_rSprites [pairOrder [m_index]];
 		if (!letterAnima_l.enabled) {
 			letterAnima_l.enabled = true;
 		} else {
@@ -43,12 +43,12 @@ public class ElrivexShellLetter : MonoBehaviour
 	}
 	public IEnumerator PlayVoice()
 	{
-		CurAudioSource.clip = Clips1 [M_index [m_index]];
+		CurAudioSource.clip = Clips1 [pairOrder [m_index]];
 		CurAudioSource.Play ();
 		// The second clip starts when the first ends. The coroutine does not wait for the second
 		// clip.
-		yield return new WaitForSeconds (Clips1 [M_index [m_index]].length);
-		CurAudioSource.clip = Clips2 [M_index [m_index]];
+		yield return new WaitForSeconds (Clips1 [pairOrder [m_index]].length);
+		CurAudioSource.clip = Clips2 [pairOrder [m_index]];
 		CurAudioSource.Play ();
 	}
 	public IEnumerator ExitLetter()
@@ -62,7 +62,7 @@ public class ElrivexShellLetter : MonoBehaviour
 	}
 	public string GetLetterRname()
 	{
-		return letter_rName [M_index [m_index]];
+		return letter_rName [pairOrder [m_index]];
 	}
 	public IEnumerator ShowLetter_r()
 	{
