@@ -101,18 +101,18 @@ public class elrivexDrowLetter311 : MonoBehaviour
 		}
 
 		// For the object named "ui" the first full letter is hidden once, before the tones play.
-		bool bj=false;
+		bool hideFirstLetter=false;
 		if(name.Equals("ui"))
 		{
-			bj = true;
+			hideFirstLetter = true;
 		}
 		// Plays each tone sprite and clip in order and waits for the clip's length; it stops after
 		// the last index, which leaves lettersToneIndex equal to letterTones.Length.
 		while (b_tone)
 		{
-			if(bj)
+			if(hideFirstLetter)
 			{
-				bj=false;
+				hideFirstLetter=false;
 				fullLetters[0].SetActive(false);
 			}
 			tone.sprite = letterTones[lettersToneIndex];
@@ -139,8 +139,8 @@ public class elrivexDrowLetter311 : MonoBehaviour
 			// position and does not move the pen.
 			if(lastmouseposition != Vector3.zero)
 			{
-				Vector3 cha = Camera.main.ScreenToWorldPoint(Input.mousePosition)-lastmouseposition;
-				Pens[PensIndex].transform.position = Pens[PensIndex].transform.position + cha;
+				Vector3 delta = Camera.main.ScreenToWorldPoint(Input.mousePosition)-lastmouseposition;
+				Pens[PensIndex].transform.position = Pens[PensIndex].transform.position + delta;
 				Pens[PensIndex].UpdtatePentexture();
 				// A point is taken only while it lies inside the current stroke, the pen is still
 				// near the previous point (squared distance < 1) and is close to the next one

@@ -73,8 +73,8 @@ public class elrivexDrowLetter331 : MonoBehaviour
 			// position.
 			if(lastmouseposition != Vector3.zero)
 			{
-				Vector3 cha = Camera.main.ScreenToWorldPoint(Input.mousePosition)-lastmouseposition;
-				Pens[PensIndex].transform.position = Pens[PensIndex].transform.position + cha;
+				Vector3 delta = Camera.main.ScreenToWorldPoint(Input.mousePosition)-lastmouseposition;
+				Pens[PensIndex].transform.position = Pens[PensIndex].transform.position + delta;
 				Pens[PensIndex].UpdtatePentexture();
 				// Advances only inside the current stroke, with the pen within squared distance 1
 				// of the previous point and 0.2 of the next.
