@@ -177,28 +177,28 @@ public class elrivex_Scene321 : MonoBehaviour
         b_wait = false;
         b_Click = true;
     }
-    IEnumerator IsRight(GameObject gtmp)
+    IEnumerator IsRight(GameObject letter)
     {
         dog.PlayAnimation(new DogState(D_Type.type_b, d_st.Talk3_b, Direct.left));
         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, rightaudio);
         yield return new WaitForSeconds(rightaudio.length);
         dog.PlayAnimation(new DogState(D_Type.type_b, d_st.Stand1_b, Direct.left));
         elrivexGameManager.getInstance().PlayMusic(AudioType.other, roatAudio, 1, true);
-        if (gtmp.name.Equals("ai"))
+        if (letter.name.Equals("ai"))
         {
             // The index goes up after each rotation so a letter's second correct answer aims at
             // the next target.
-            CurCoroutine = StartCoroutine(LetterRoateTo(gtmp.transform, RoatVector_ai[i_ai].position, 3f));
+            CurCoroutine = StartCoroutine(LetterRoateTo(letter.transform, RoatVector_ai[i_ai].position, 3f));
             i_ai++;
         }
-        if (gtmp.name.Equals("ei"))
+        if (letter.name.Equals("ei"))
         {
-            CurCoroutine = StartCoroutine(LetterRoateTo(gtmp.transform, RoatVector_ei[i_ei].position, 3f));
+            CurCoroutine = StartCoroutine(LetterRoateTo(letter.transform, RoatVector_ei[i_ei].position, 3f));
             i_ei++;
         }
-        if (gtmp.name.Equals("ui"))
+        if (letter.name.Equals("ui"))
         {
-            CurCoroutine = StartCoroutine(LetterRoateTo(gtmp.transform, RoatVector_ui[i_ui].position, 3f));
+            CurCoroutine = StartCoroutine(LetterRoateTo(letter.transform, RoatVector_ui[i_ui].position, 3f));
             i_ui++;
         }
         // The rotation sound plays until the letter has turned.
