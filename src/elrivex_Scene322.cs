@@ -106,7 +106,7 @@ public class elrivex_Scene322 : MonoBehaviour
                     else
                     {
                         // The right battery dropped away from the slot still counts and is moved
-                        // there by IsRight with b set.
+                        // there by IsRight with moveToSlot set.
                         if (Cur_obj.name.Equals(rightName))
                         {
                             Cur_obj.GetComponent<BoxCollider2D>().enabled = false;
@@ -141,11 +141,11 @@ public class elrivex_Scene322 : MonoBehaviour
             lastMousepos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         }
     }
-    IEnumerator IsRight(GameObject gtmp, bool b = false)
+    IEnumerator IsRight(GameObject battery, bool moveToSlot = false)
     {
-        if (b)
+        if (moveToSlot)
         {
-            yield return gtmp.transform.MoveTo(electricTrans.position, 8, false);
+            yield return battery.transform.MoveTo(electricTrans.position, 8, false);
         }
         Transform tf = null;
         // Every spawned battery is hidden and detached so the next round finds each spawn point
