@@ -210,24 +210,24 @@ public class elrivex_Scene323 : MonoBehaviour
         }
     }
 
-    private IEnumerator IsRight(GameObject gtmp)
+    private IEnumerator IsRight(GameObject stone)
     {
         elrivexGameManager.getInstance().StopMusic(AudioType.voice);
         // Turning off the collider and marking yUse keeps the stone from being clicked again or
         // fed back onto the belt during the throw.
-        gtmp.GetComponent<BoxCollider2D>().enabled = false;
-        gtmp.GetComponent<ElrivexLetter323>().curState = ElrivexLetter323.ifUse.yUse;
-        gtmp.GetComponent<ElrivexLetter323>().StopCurCoroutine();
-        yield return gtmp.transform._ParabolicTo(new Vector2(1, -0.92f), 1, -20);
-        gtmp.transform.SetParent(dog.transform);
-        gtmp.transform.SetLocalPositionXY(0.7f, 1.13f);
-        gtmp.transform.SetLocalScaleXY(-0.5f, 0.5f);
-        SpriteRenderer sp = gtmp.GetComponent<SpriteRenderer>();
+        stone.GetComponent<BoxCollider2D>().enabled = false;
+        stone.GetComponent<ElrivexLetter323>().curState = ElrivexLetter323.ifUse.yUse;
+        stone.GetComponent<ElrivexLetter323>().StopCurCoroutine();
+        yield return stone.transform._ParabolicTo(new Vector2(1, -0.92f), 1, -20);
+        stone.transform.SetParent(dog.transform);
+        stone.transform.SetLocalPositionXY(0.7f, 1.13f);
+        stone.transform.SetLocalScaleXY(-0.5f, 0.5f);
+        SpriteRenderer sp = stone.GetComponent<SpriteRenderer>();
         // Each stone held by the dog is dropped further back: the first by 3, the next by 2, then
         // 1, since orderInlayerNum drops after every correct pick.
         sp.sortingOrder = sp.sortingOrder - orderInlayerNum;
         elrivexGameManager.getInstance().StopMusic(AudioType.voice);
-        if (gtmp.name.Equals(Dtone_RightName[Dtone_aiEiuiIndex]))
+        if (stone.name.Equals(Dtone_RightName[Dtone_aiEiuiIndex]))
         {
             dog.PlayAnimation(new DogState(D_Type.type_4fen3, d_st.Talk_4fen3, Direct.left));
             elrivexGameManager.getInstance().PlayMusic(AudioType.voice, Dtone_aiEiui[Dtone_aiEiuiIndex], 1, false);
@@ -282,14 +282,14 @@ public class elrivex_Scene323 : MonoBehaviour
 
             // A wrong stone flies back to the belt start and is marked nUse again, so ShowpyStone
             // feeds it once more.
-            yield return gtmp.transform._ParabolicTo(new Vector3(7.5f, 0.2f), 1, -20);
-            SpriteRenderer sp2 = gtmp.GetComponent<SpriteRenderer>();
+            yield return stone.transform._ParabolicTo(new Vector3(7.5f, 0.2f), 1, -20);
+            SpriteRenderer sp2 = stone.GetComponent<SpriteRenderer>();
             sp2.sortingOrder = sp2.sortingOrder + orderInlayerNum;
-            gtmp.transform.SetParent(belt2);
-            gtmp.transform.SetLocalPositionXY(7.5f, 0.2f);
-            gtmp.transform.SetLocalScaleXY(0.8f, 0.8f);
-            gtmp.GetComponent<ElrivexLetter323>().curState = ElrivexLetter323.ifUse.nUse;
-            gtmp.GetComponent<BoxCollider2D>().enabled=true;
+            stone.transform.SetParent(belt2);
+            stone.transform.SetLocalPositionXY(7.5f, 0.2f);
+            stone.transform.SetLocalScaleXY(0.8f, 0.8f);
+            stone.GetComponent<ElrivexLetter323>().curState = ElrivexLetter323.ifUse.nUse;
+            stone.GetComponent<BoxCollider2D>().enabled=true;
             // The short pause lets the stone settle before the next prompt turns input back on.
             yield return new WaitForSeconds(0.5f);
             b_wait = false;
