@@ -35,7 +35,7 @@ public class elrivex_Scene331 : MonoBehaviour
     private char[] rightName = new char[3] { 'g', 'k', 'h' };
     public AudioClip[] RightBoxAudio = new AudioClip[3];
     private int RightBoxAudioIndex = 0;
-    private bool isright = false;
+    private bool b_picking = false;
 
     //view2
     public SpriteRenderer CurLetter;
@@ -112,19 +112,19 @@ public class elrivex_Scene331 : MonoBehaviour
                     StartCoroutine("RunView2");
                 }
                 // b_Click is set only in RunView1, so boxes do not react during the letter part;
-                // while a pick is being handled (isright) other boxes do not react either.
-                if (b_Click && !isright)
+                // while a pick is being handled (b_picking) other boxes do not react either.
+                if (b_Click && !b_picking)
                 {
                     if (MyExtension.GetLastIndexofStr(Cur_obj.name).Equals(rightName[RightBoxAudioIndex]))
                     {
-                        isright = true;
+                        b_picking = true;
                         StartCoroutine(IsRight(Cur_obj.GetComponent<ElrivexBox331>()));
                     }
                     else
                     {
-                        // isright is set on a wrong pick as well; RunView1 uses it as "a pick is
+                        // b_picking is set on a wrong pick as well; RunView1 uses it as "a pick is
                         // being handled" and waits until IsError clears it.
-                        isright = true;
+                        b_picking = true;
                         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, Cur_obj.GetComponent<ElrivexBox331>().CurClip);
                         StartCoroutine(IsError(Cur_obj.GetComponent<ElrivexBox331>()));
                     }
@@ -208,7 +208,7 @@ public class elrivex_Scene331 : MonoBehaviour
         // being left rather than the new one.
         yield return new WaitForSeconds(viewAnimator1.GetCurrentAnimatorStateInfo(0).length);
         b_Click = true;
-        StartCoroutine(ShowpyStone());
+        StartCoroutine(ShowBoxes());
         view2.SetActive(false);
         // Each pass repeats the robot prompt, then waits up to timeMax (7 seconds) for a pick;
         // with no pick the prompt plays again.
@@ -221,7 +221,7 @@ public class elrivex_Scene331 : MonoBehaviour
                 f_time = timeMax;
                 while (f_time > 0)
                 {
-                    if (isright)
+                    if (b_picking)
                     {
                         break;
                     }
@@ -230,8 +230,8 @@ public class elrivex_Scene331 : MonoBehaviour
                 }
                 b_wait = false;
             }
-            // Holds the next prompt until IsRight or IsError finishes and clears isright.
-            while (isright)
+            // Holds the next prompt until IsRight or IsError finishes and clears b_picking.
+            while (b_picking)
             {
                 yield return null;
             }
@@ -261,7 +261,7 @@ public class elrivex_Scene331 : MonoBehaviour
         if (RightBoxAudioIndex < 2)
         {
             RightBoxAudioIndex++;
-            isright = false;
+            b_picking = false;
         }
         else if (RightBoxAudioIndex == 2)
         {
@@ -285,12 +285,12 @@ public class elrivex_Scene331 : MonoBehaviour
         yield return curbox.PlayCurVoice();
         dog.PlayAnimation(new DogState(D_Type.type_b, d_st.Stand2_b, Direct.right));
         yield return curbox.Exit();
-        // The wrong box is reset with Init so ShowpyStone can feed it again.
+        // The wrong box is reset with Init so ShowBoxes can feed it again.
         curbox.Init();
-        isright = false;
+        b_picking = false;
     }
 
-    private IEnumerator ShowpyStone()
+    private IEnumerator ShowBoxes()
     {
         while (!b_win)
         {
