@@ -284,10 +284,10 @@ public class elrivex_Scene342 : MonoBehaviour
 
     }
 
-    IEnumerator IsRight(GameObject gtmp)
+    IEnumerator IsRight(GameObject stone)
     {
         b_input = false;
-        ElrivexLetter342 curlpy = gtmp.GetComponent<ElrivexLetter342>();
+        ElrivexLetter342 curlpy = stone.GetComponent<ElrivexLetter342>();
         elrivexGameManager.getInstance().PlayParticle(rightpariticle);
         curlpy.Init();
         StartCoroutine(Gun.ShowGunLetterAll(curlpy.ElrivexGunLetterName));
@@ -348,13 +348,13 @@ public class elrivex_Scene342 : MonoBehaviour
     /// <summary>
     /// Counts the part once it has landed, so parts released together open the left machine once.
     /// </summary>
-    IEnumerator JumpTo(GameObject gtmp, Transform tf)
+    IEnumerator JumpTo(GameObject part, Transform slot)
     {
-        yield return MyExtension._ParabolicTo(gtmp.transform, tf.position, 0.5f, -20);
+        yield return MyExtension._ParabolicTo(part.transform, slot.position, 0.5f, -20);
         // Parenting to the slot keeps the part in place after the slots move and lets them be
         // destroyed with it.
-        gtmp.transform.SetParent(tf);
-        gtmp.transform.SetLocalPositionXY(0, 0);
+        part.transform.SetParent(slot);
+        part.transform.SetLocalPositionXY(0, 0);
         gunComponentNum++;
         if (gunComponentNum == 3)
         {
