@@ -247,16 +247,16 @@ public class elrivex_Scene361 : MonoBehaviour {
     {
         for (int i = 0; i < 4; i++)
         {
-            GameObject gtmp = Instantiate(bacteriaPrefab as GameObject);
+            GameObject germ = Instantiate(bacteriaPrefab);
             // The name is copied from the prefab so taps can be matched against pyName.
-            MyExtension.ReName(gtmp, BacteriaPyPrefabList[BacteriaPyPrefabListIndex][i].name);
-            gtmp.GetComponent<Bacteria>().CreatBacteriaPy(BacteriaPyPrefabList[BacteriaPyPrefabListIndex][i]);
-            gtmp.transform.SetParent(game.transform);
-            gtmp.transform.position = BacteriaBoatCreatPos.position;
+            MyExtension.ReName(germ, BacteriaPyPrefabList[BacteriaPyPrefabListIndex][i].name);
+            germ.GetComponent<Bacteria>().CreatBacteriaPy(BacteriaPyPrefabList[BacteriaPyPrefabListIndex][i]);
+            germ.transform.SetParent(game.transform);
+            germ.transform.position = BacteriaBoatCreatPos.position;
 
-            Bacterias.Add(gtmp);
-            yield return gtmp.GetComponent<Bacteria>().Jump();
-            gtmp.GetComponent<Bacteria>().MoveToEnd(BacterdestPoss[i].position, 6);
+            Bacterias.Add(germ);
+            yield return germ.GetComponent<Bacteria>().Jump();
+            germ.GetComponent<Bacteria>().MoveToEnd(BacterdestPoss[i].position, 6);
 
         }
     }
@@ -284,17 +284,17 @@ public class elrivex_Scene361 : MonoBehaviour {
     }
 
 
-    IEnumerator IsRight(GameObject gtmp)
+    IEnumerator IsRight(GameObject germ)
     {
         b_input = false;
         // Stops a swap started by a wrong answer so it cannot move germs being removed.
         StopCoroutine("ChangePos");
 
 
-        yield return Gun.attack(gtmp.transform.position);
-        yield return gtmp.GetComponent<Bacteria>().Die();
+        yield return Gun.attack(germ.transform.position);
+        yield return germ.GetComponent<Bacteria>().Die();
         buttonVoice.RemoveAllListenerFun();
-        Bacterias.Remove(gtmp);
+        Bacterias.Remove(germ);
         // Sends germs back from last to first, 0.5 s apart; the first one is awaited so the loop
         // ends when all have left.
         for (int i = Bacterias.Count - 1; i >= 0; i--)
@@ -324,14 +324,14 @@ public class elrivex_Scene361 : MonoBehaviour {
 
 
 
-    IEnumerator IsError(GameObject gtmp)
+    IEnumerator IsError(GameObject germ)
     {
         // Input waits for the punishment, so no other tap turns the gun at the same time.
         b_input = false;
-        yield return Gun.attack(gtmp.transform.position);
-        yield return gtmp.GetComponent<Bacteria>().DuoBattack();
+        yield return Gun.attack(germ.transform.position);
+        yield return germ.GetComponent<Bacteria>().DuoBattack();
         StartCoroutine("ChangePos");
-        gtmp.GetComponent<BoxCollider2D>().enabled = true;
+        germ.GetComponent<BoxCollider2D>().enabled = true;
         b_input = true;
     }
 
