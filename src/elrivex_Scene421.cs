@@ -123,47 +123,47 @@ public class elrivex_Scene421 : MonoBehaviour {
         // GetRandoms is given a count in [3,6), so 3 to 5, and the range 0..8. Its result is
         // walked in ascending slot order, so it has to come back sorted, which the true argument
         // appears to request.
-        int[] itmp=elrivexGameManager.getInstance().GetRandoms(Random.Range(3, 6), 0, 8, true);
+        int[] rightSlots=elrivexGameManager.getInstance().GetRandoms(Random.Range(3, 6), 0, 8, true);
         // CurNum counts the correct bubbles still to pop. The round ends when it reaches zero.
-        CurNum = itmp.Length;
-        int itmpindex = 0;
-        GameObject gtmp = null;
+        CurNum = rightSlots.Length;
+        int rightSlotIndex = 0;
+        GameObject bubble = null;
         for (int i=0; i < CreatPos.Length; i++)
         {
-            if (i == itmp[itmpindex])
+            if (i == rightSlots[rightSlotIndex])
             {
-                gtmp = GameObject.Instantiate(BubbleLetterPrefab[CurIndex]);
+                bubble = GameObject.Instantiate(BubbleLetterPrefab[CurIndex]);
                 // The index stops at the last chosen slot, so a later slot equal to it cannot read
                 // past the array.
-                if (itmpindex < (itmp.Length-1))
+                if (rightSlotIndex < (rightSlots.Length-1))
                 {
-                    itmpindex++;
+                    rightSlotIndex++;
                 }
             }else if (CurIndex == 0 &&  (i % 2) == 0)
             {
-                gtmp = GameObject.Instantiate(BubbleLetterPrefab[1]);
+                bubble = GameObject.Instantiate(BubbleLetterPrefab[1]);
             }else if (CurIndex == 0 &&  (i % 2) != 0)
             {
-                gtmp = GameObject.Instantiate(BubbleLetterPrefab[2]);
+                bubble = GameObject.Instantiate(BubbleLetterPrefab[2]);
             }
             else if (CurIndex == 1 &&  (i % 2) == 0)
             {
-                gtmp = GameObject.Instantiate(BubbleLetterPrefab[0]);
+                bubble = GameObject.Instantiate(BubbleLetterPrefab[0]);
             }
             else if (CurIndex == 1 &&  (i % 2) != 0)
             {
-                gtmp = GameObject.Instantiate(BubbleLetterPrefab[2]);
+                bubble = GameObject.Instantiate(BubbleLetterPrefab[2]);
             }
             else if (CurIndex == 2 &&  (i % 2) == 0)
             {
-                gtmp = GameObject.Instantiate(BubbleLetterPrefab[1]);
+                bubble = GameObject.Instantiate(BubbleLetterPrefab[1]);
             }
             else if (CurIndex == 2 &&  (i % 2) != 0)
             {
-                gtmp = GameObject.Instantiate(BubbleLetterPrefab[0]);
+                bubble = GameObject.Instantiate(BubbleLetterPrefab[0]);
             }
-            gtmp.transform.SetParent(CreatPos[i]);
-            MyExtension.SetLocalPositionXY(gtmp.transform, 0f, 0f);
+            bubble.transform.SetParent(CreatPos[i]);
+            MyExtension.SetLocalPositionXY(bubble.transform, 0f, 0f);
             yield return new WaitForSeconds(0.1f);
             // Input opens in the step that places the last bubble, so a wrong tap's swap cannot
             // move a bubble into a slot that is still to be filled.
@@ -220,25 +220,25 @@ public class elrivex_Scene421 : MonoBehaviour {
                         elrivexGameManager.getInstance().PlayMusic(AudioType.voice, erroraudio, 1f, false);
                         // The false argument presumably allows repeats. The same slot can then be
                         // picked twice, and the swap does nothing.
-                        int[] itmp = elrivexGameManager.getInstance().GetRandoms(2, 0, CreatPos.Length, false);
-                        Transform gtmp1 = null, gtmp2=null;
-                        if (CreatPos[itmp[0]].childCount == 1)
+                        int[] slots = elrivexGameManager.getInstance().GetRandoms(2, 0, CreatPos.Length, false);
+                        Transform bubble1 = null, bubble2=null;
+                        if (CreatPos[slots[0]].childCount == 1)
                         {
-                           gtmp1= CreatPos[itmp[0]].GetChild(0);
+                           bubble1= CreatPos[slots[0]].GetChild(0);
                         }
-                        if (CreatPos[itmp[1]].childCount == 1)
+                        if (CreatPos[slots[1]].childCount == 1)
                         {
-                            gtmp2 = CreatPos[itmp[1]].GetChild(0);
+                            bubble2 = CreatPos[slots[1]].GetChild(0);
                         }
-                        if (gtmp1 != null)
+                        if (bubble1 != null)
                         {
-                            gtmp1.SetParent(CreatPos[itmp[1]]);
-                            MyExtension.SetLocalPositionXY(gtmp1, 0f, 0f);
+                            bubble1.SetParent(CreatPos[slots[1]]);
+                            MyExtension.SetLocalPositionXY(bubble1, 0f, 0f);
                         }
-                        if (gtmp2 != null)
+                        if (bubble2 != null)
                         {
-                            gtmp2.SetParent(CreatPos[itmp[0]]);
-                            MyExtension.SetLocalPositionXY(gtmp2, 0f, 0f);
+                            bubble2.SetParent(CreatPos[slots[0]]);
+                            MyExtension.SetLocalPositionXY(bubble2, 0f, 0f);
                         }
                     }
 
