@@ -243,17 +243,17 @@ public class elrivex_Scene422 : MonoBehaviour
         StartCoroutine(SetHandPoint());
         b_input = true;
     }
-    IEnumerator RobotAttack(GameObject gtmp)
+    IEnumerator RobotAttack(GameObject villain)
     {
         robot.PlayAnimation(Robot.r_st.Talk_b, Direct.right);
         yield return new WaitForSeconds(1.5f);
-        if(gtmp.GetComponent<Villain>().GetCurSt() == Villain.VillainState.ce_holddown)
+        if(villain.GetComponent<Villain>().GetCurSt() == Villain.VillainState.ce_holddown)
         {
-            gtmp.GetComponent<Villain>().SetCurSt(Villain.VillainState.ce_frozen);
+            villain.GetComponent<Villain>().SetCurSt(Villain.VillainState.ce_frozen);
         }
-        else if(gtmp.GetComponent<Villain>().GetCurSt() == Villain.VillainState.holddown)
+        else if(villain.GetComponent<Villain>().GetCurSt() == Villain.VillainState.holddown)
         {
-            gtmp.GetComponent<Villain>().SetCurSt(Villain.VillainState.frozen);
+            villain.GetComponent<Villain>().SetCurSt(Villain.VillainState.frozen);
         }
         
         // Waits out the rest of the robot animation. The 1.5 s already spent before freezing is
