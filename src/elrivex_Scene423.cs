@@ -309,15 +309,15 @@ public class elrivex_Scene423 : MonoBehaviour {
 				elrivexGameManager.getInstance().OutoforderTransform(BubblePoss,false);
 				Mask.SetActive(true);
 				for (int i = 0; i < BubblePoss.Length; i++) {
-					GameObject gtmp = (GameObject)Instantiate(LetterPrefabs[CurName]);
+					GameObject letter = Instantiate(LetterPrefabs[CurName]);
 					// Each letter gets tone i at spawn; the tap check in Update compares against
 					// this value.
-					gtmp.GetComponent<ElrivexLetter423>().SetCurTone(i);
+					letter.GetComponent<ElrivexLetter423>().SetCurTone(i);
 
-					gtmp.transform.SetParent(BubblePoss[i].transform);
-					gtmp.transform.SetLocalPositionXY(0,0);
-					gtmp.transform.SetLocalPositionZ(-0.5f);
-					gtmp.transform.SetLocalScaleXY(1.0f,1.0f);
+					letter.transform.SetParent(BubblePoss[i].transform);
+					letter.transform.SetLocalPositionXY(0,0);
+					letter.transform.SetLocalPositionZ(-0.5f);
+					letter.transform.SetLocalScaleXY(1.0f,1.0f);
 					yield return new WaitForSeconds(0.2f);
 				}
 
@@ -337,7 +337,7 @@ public class elrivex_Scene423 : MonoBehaviour {
 	/// 错误序列
 	/// </summary>
 	/// <returns>The error.</returns>
-	private IEnumerator Error(GameObject gtmp){
+	private IEnumerator Error(GameObject letter){
 
 		// Reset here so that only taps made after this sequence starts can cut the hint loop
 		// short.
@@ -347,7 +347,7 @@ public class elrivex_Scene423 : MonoBehaviour {
 		yield return new WaitForSeconds(DogVoice17.length);
 
 		//播放当前的声音
-		gtmp.GetComponent<ElrivexLetter423>().PlayVoice();
+		letter.GetComponent<ElrivexLetter423>().PlayVoice();
 		yield return new WaitForSeconds(1);
 
 		//乱序
