@@ -147,10 +147,10 @@ public class elrivex_Scene442 : MonoBehaviour
             // full distance from the origin.
             if (lastmouseposition != Vector3.zero)
             {
-                Vector3 tmp = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - lastmouseposition);
+                Vector3 delta = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - lastmouseposition);
                 if (Cur_obj != null)
                 {
-                    Cur_obj.transform.position = Cur_obj.transform.position + tmp;
+                    Cur_obj.transform.position = Cur_obj.transform.position + delta;
                 }
                 
             }
@@ -175,18 +175,18 @@ public class elrivex_Scene442 : MonoBehaviour
             CurName = ShellLetter.GetLetterRname();
             /*生成石头*/
             int[] _index = elrivexGameManager.getInstance().GetRandoms(2, 0, 2);
-            GameObject gtmp = null;
-            // Only "ao" and "ou" spawn a correct stone; for any other name gtmp stays null and the
+            GameObject stone = null;
+            // Only "ao" and "ou" spawn a correct stone; for any other name stone stays null and the
             // SetParent below throws.
             if (CurName.Equals("ao"))
-                gtmp = Instantiate(stone_ao);
+                stone = Instantiate(stone_ao);
             else if (CurName.Equals("ou"))
-                gtmp = Instantiate(stone_ou);
-            gtmp.transform.SetParent(letterCreatPos[_index[0]]);
-            gtmp.transform.SetLocalPositionXY();
-            gtmp = Instantiate(stone_iu);
-            gtmp.transform.SetParent(letterCreatPos[_index[1]]);
-            gtmp.transform.SetLocalPositionXY();
+                stone = Instantiate(stone_ou);
+            stone.transform.SetParent(letterCreatPos[_index[0]]);
+            stone.transform.SetLocalPositionXY();
+            stone = Instantiate(stone_iu);
+            stone.transform.SetParent(letterCreatPos[_index[1]]);
+            stone.transform.SetLocalPositionXY();
 
             yield return ShellLetter.PlayVoice();
             //可以玩家按石头了
