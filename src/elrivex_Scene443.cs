@@ -121,8 +121,8 @@ public class elrivex_Scene443 : MonoBehaviour
             return;
         CurfighterAnima.SetInteger("st", 0);
         elrivexGameManager.getInstance().PlayMusic(AudioType.other, bulletaudio);
-        GameObject gtmp = Instantiate(fightBullet);
-        gtmp.transform.position = fightFirePos.position;
+        GameObject bullet = Instantiate(fightBullet);
+        bullet.transform.position = fightFirePos.position;
     }
 
     private void LateUpdate()
@@ -131,25 +131,25 @@ public class elrivex_Scene443 : MonoBehaviour
         {
             if (lastmouseposition != Vector3.zero)
             {
-                Vector3 tmp = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - lastmouseposition);
+                Vector3 delta = (Camera.main.ScreenToWorldPoint(Input.mousePosition) - lastmouseposition);
                 // Only horizontal movement is kept, so the fighter moves only along x, clamped to
                 // ±5.5.
-                tmp = Vector3.Project(tmp, Vector3.right);
+                delta = Vector3.Project(delta, Vector3.right);
                 if (Cur_obj != null)
                 {
-                    if (tmp.x<0)
+                    if (delta.x<0)
                     {
                         CurfighterAnima.SetInteger("st", 1);
                     }
-                    if (tmp.x > 0)
+                    if (delta.x > 0)
                     {
                         CurfighterAnima.SetInteger("st", 2);
                     }
-                    if (tmp.x == 0)
+                    if (delta.x == 0)
                     {
                         CurfighterAnima.SetInteger("st", 0);
                     }
-                    Cur_obj.transform.position = Cur_obj.transform.position + tmp;
+                    Cur_obj.transform.position = Cur_obj.transform.position + delta;
                   
                     if (Cur_obj.transform.position.x>5.5f)
                     {
@@ -190,11 +190,11 @@ public class elrivex_Scene443 : MonoBehaviour
                 // from enemyfighters[i]; the two arrays must be the same length.
                 if (enemyDestposs[i].childCount==0)
                 {
-                    GameObject gtmp = Instantiate(enemyfighters[i]);
-                    enemyfighterList.Add(gtmp);
-                    gtmp.transform.position = Ufo.transform.position;
-                    gtmp.transform.SetParent(enemyDestposs[i]);
-                    StartCoroutine(EnemyFightMoveToEnd(gtmp));
+                    GameObject enemy = Instantiate(enemyfighters[i]);
+                    enemyfighterList.Add(enemy);
+                    enemy.transform.position = Ufo.transform.position;
+                    enemy.transform.SetParent(enemyDestposs[i]);
+                    StartCoroutine(EnemyFightMoveToEnd(enemy));
                 }
                 // Runs once the second slot has been handled on the first pass; this is when input
                 // opens, the music starts and the tip appears.
@@ -274,12 +274,12 @@ public class elrivex_Scene443 : MonoBehaviour
         elrivexGameManager.getInstance().LoadScene("elrivex_Select");
     }
 
-    IEnumerator EnemyFightMoveToEnd(GameObject _tmp)
+    IEnumerator EnemyFightMoveToEnd(GameObject _enemy)
     {
-        yield return MyExtension.MoveTo(_tmp.transform, Vector3.zero, 6f);
+        yield return MyExtension.MoveTo(_enemy.transform, Vector3.zero, 6f);
         // The collider is turned on only after the enemy reaches its slot, so it cannot be hit
         // while flying in.
-        _tmp.GetComponent<BoxCollider2D>().enabled = true;
+        _enemy.GetComponent<BoxCollider2D>().enabled = true;
     }
 
     IEnumerator StarMoveLoop()
