@@ -244,7 +244,7 @@ public class elrivex_Scene423 : MonoBehaviour {
 		yield return robot.transform.MoveTo(new Vector3(2.87f, -4.02f, 0.0f), robot.speed, true);
 
 		//初始化完成,激活跳过按钮
-		if (elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)423]) {
+		if (elrivexGameManager.getInstance().PermanentData.LevelLock[423]) {
 			ButtonSkip.AddListenerFun(ButtonSkipFuc);
 		}
 
@@ -435,8 +435,8 @@ public class elrivex_Scene423 : MonoBehaviour {
 		// for the next choice.
 		if(b_ao&&b_ou&&b_iu){
 			ButtonBack.RemoveListenerFun();
-			if(!elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)423]){
-				elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)423]=true;
+			if(!elrivexGameManager.getInstance().PermanentData.LevelLock[423]){
+				elrivexGameManager.getInstance().PermanentData.LevelLock[423]=true;
 				elrivexGameManager.getInstance().SavePermanentData();
 			}
 			dog.PlayAnimation(new DogState(D_Type.type_z, d_st.Happy_z, Direct.right));

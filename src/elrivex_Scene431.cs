@@ -139,8 +139,8 @@ public class elrivex_Scene431 : MonoBehaviour {
 		ButtonBack.RemoveListenerFun();
 
 		//解锁结束
-		if(!elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)431]){
-			elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)431]=true;
+		if(!elrivexGameManager.getInstance().PermanentData.LevelLock[431]){
+			elrivexGameManager.getInstance().PermanentData.LevelLock[431]=true;
 			elrivexGameManager.getInstance().SavePermanentData();
 		}
 
@@ -200,7 +200,7 @@ public class elrivex_Scene431 : MonoBehaviour {
 		yield return new WaitForSeconds(RobotVoice13.length);
 
 		//初始化完成,激活跳过按钮
-		if (elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)431]) {
+		if (elrivexGameManager.getInstance().PermanentData.LevelLock[431]) {
 			ButtonSkip.AddListenerFun(ButtonSkipFuc);
 		}
 
