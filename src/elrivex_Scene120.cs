@@ -389,7 +389,7 @@ public class elrivex_Scene120 : MonoBehaviour
             yield return new WaitForSeconds(Rtone_a[0].length);
             // Skipping is offered only when this lesson's flag is already set, that is after one
             // full completion.
-            if (elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)120])
+            if (elrivexGameManager.getInstance().PermanentData.LevelLock[120])
             {
                 buttonSkip.AddListenerFun(ButtonSkipFuc);
             }
@@ -633,9 +633,9 @@ public class elrivex_Scene120 : MonoBehaviour
         }
         // Sets and saves the lesson flag only when it is not already set, so repeat finishes write
         // nothing.
-        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)120])
+        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[120])
         {
-            elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)120] = true;
+            elrivexGameManager.getInstance().PermanentData.LevelLock[120] = true;
             elrivexGameManager.getInstance().SavePermanentData();//解锁下一关
         }
         StartCoroutine(elrivexGameManager.getInstance().LoadScene("elrivex_Scene131", 0.3f));
@@ -651,9 +651,9 @@ public class elrivex_Scene120 : MonoBehaviour
         // Stops this scene's coroutines before the reload so no prompt or stage keeps running.
         StopAllCoroutines();
         buttonSkip.RemoveAllListenerFun();
-        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)120])
+        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[120])
         {
-            elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)120] = true;
+            elrivexGameManager.getInstance().PermanentData.LevelLock[120] = true;
             elrivexGameManager.getInstance().SavePermanentData();//解锁下一关
         }
         for (int i = 0; i < 4; i++)

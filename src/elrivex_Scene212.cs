@@ -70,9 +70,9 @@ public class elrivex_Scene212 : MonoBehaviour
         }
         // Marks level 212 as done and saves only on the first finish, so later finishes do not
         // write again.
-        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)212])
+        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[212])
         {
-            elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)212] = true;
+            elrivexGameManager.getInstance().PermanentData.LevelLock[212] = true;
             elrivexGameManager.getInstance().SavePermanentData();
         }
         StartCoroutine(elrivexGameManager.getInstance().LoadScene("elrivex_Scene221", 1.0f));
@@ -94,9 +94,9 @@ public class elrivex_Scene212 : MonoBehaviour
         {
             StartCoroutine(LetterTone_i_u_yu[i].ExitCurLetter(i_bout, true));
         }
-        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)212])
+        if (!elrivexGameManager.getInstance().PermanentData.LevelLock[212])
         {
-            elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)212] = true;
+            elrivexGameManager.getInstance().PermanentData.LevelLock[212] = true;
             elrivexGameManager.getInstance().SavePermanentData();
         }
         StartCoroutine(elrivexGameManager.getInstance().LoadScene("elrivex_Scene212", 1.0f));
@@ -126,7 +126,7 @@ public class elrivex_Scene212 : MonoBehaviour
         if (i_bout == 0)
         {
             // Skip is offered only when the level was finished on an earlier run.
-            if (elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)212])
+            if (elrivexGameManager.getInstance().PermanentData.LevelLock[212])
             {
                 ButtonSkip.AddListenerFun(ButtonSkipFuc);
             }

@@ -103,7 +103,7 @@ public class elrivex_Scene221 : MonoBehaviour {
 		yield return elrivexGameManager.getInstance().MoveToPositionOnLine(robot.gameObject, robotpos1, robot.speed);
 		dog.PlayAnimation(new DogState(D_Type.type_4fen3, d_st.Stand_4fen3, Direct.right));
 		robot.PlayAnimation(Robot.r_st.Stand_z, Direct.right);
-        if (elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)221])
+        if (elrivexGameManager.getInstance().PermanentData.LevelLock[221])
         {
             ButtonSkip.AddListenerFun(ButtonSkipFuc);
         }
@@ -153,9 +153,9 @@ public class elrivex_Scene221 : MonoBehaviour {
 		{
 			ButtonBack.RemoveListenerFun();
 			ButtonSkip.RemoveAllListenerFun();
-			if (!elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)221])
+			if (!elrivexGameManager.getInstance().PermanentData.LevelLock[221])
 			{
-				elrivexGameManager.getInstance().PermanentData.LevelLock[(ushort)221] = true;
+				elrivexGameManager.getInstance().PermanentData.LevelLock[221] = true;
 				elrivexGameManager.getInstance().SavePermanentData();
 			}
 			dog.PlayAnimation(new DogState(D_Type.type_b, d_st.Walk_b, Direct.right));
